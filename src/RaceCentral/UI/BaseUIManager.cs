@@ -1,0 +1,20 @@
+using RaceCentral.Enums;
+using UnityEngine.UI;
+using Bellaria.Localization;
+using UnityEngine;
+using DG.Tweening;
+
+namespace RaceCentral.UI
+{
+    /// <summary>
+    /// Start is virtual so derived managers can override it.
+    /// </summary>
+    public class BaseUIManager : MonoBehaviour
+    {
+        // Use this for initialization
+        protected virtual void Start()
+        {
+
+        }
+    }
+}
