@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using RaceCentral;
 using Bellaria;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 
 /// <summary>

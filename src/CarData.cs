@@ -1,5 +1,5 @@
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

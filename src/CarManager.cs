@@ -1,7 +1,7 @@
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using DG.Tweening;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 

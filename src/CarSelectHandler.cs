@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellaria.AnalyticsSystem;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using RaceCentral.UI;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using RaceCentral;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.Azure.Models;
 using Bellaria.Azure;
 using System.Collections.Generic;

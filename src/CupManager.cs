@@ -3,7 +3,7 @@ using System;
 using RaceCentral.Utilities;
 using System.Collections.Generic;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 using System.Linq;
 using ProCore.DataStructures;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
 using Bellaria.Localization;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 
 /// <summary>
 /// An editor track on a 14×14 grid, stored as four parallel arrays of 196 cells each.

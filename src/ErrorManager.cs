@@ -1,6 +1,6 @@
 using Bellaria.Services.SignalRCore;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using System.Threading;
 using Bellaria;
 using Bellaria.Audio;
 using Bellaria.Localization;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.Ghosts;
 using RaceCentral.UI;
 using Bellaria.GhostSystem;

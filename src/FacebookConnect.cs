@@ -1,4 +1,4 @@
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using RaceCentral.UI;

@@ -9,7 +9,7 @@ using RaceCentral.UI;
 using Bellaria.AnalyticsSystem;
 using RaceCentral.Azure.Models;
 using Bellaria.Localization;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 
 public class GameManagerBackendHandler : MonoBehaviour

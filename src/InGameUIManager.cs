@@ -2,7 +2,7 @@ using System;
 using RaceCentral.Azure.Models;
 using RaceCentral.Azure.Managers;
 using RaceCentral.UI;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using RaceCentralClient.Urls;
 using RaceCentralClient.Serializables;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 
 /// <summary>
 /// Steers the car around an inner corner while a front wheel trigger stays in this ditch. It

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using Com.LuisPedroFonseca.ProCamera2D;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral;
 
 public class PlayerControl : MonoBehaviour

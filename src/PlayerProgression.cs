@@ -5,7 +5,7 @@ using Bellaria.Azure;
 using Bellaria.GameServices;
 using RaceCentral;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using UnityEngine;
 using DG.DeExtensions;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Bellaria.Localization;
 using RaceCentral;
-using RaceCentralClient;
+using static RaceCentralClient;
 using RaceCentral.System;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 using RaceCentral.Azure.Models;
 

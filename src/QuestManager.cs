@@ -6,7 +6,7 @@ using UnityEngine;
 using Bellaria;
 using RaceCentral;
 using RaceCentral.System;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.UI;
 using RaceCentral.Azure.Models;
 

@@ -10,7 +10,7 @@ using Bellaria.System.Mail;
 using Bellaria.UI.Popups;
 using RaceCentral;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using RaceCentral.UI;
 using System;

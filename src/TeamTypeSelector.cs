@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 
 /// <summary>
 /// Radio-style pair of toggles that sets the visibility used when a team is created.

@@ -4,7 +4,7 @@ using RaceCentral.UI;
 using UnityEngine.UI;
 using RaceCentral.System;
 using Bellaria;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.Azure.Models;
 using Bellaria.AnalyticsSystem;
 using Bellaria.Logging;

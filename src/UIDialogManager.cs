@@ -5,7 +5,7 @@ using RaceCentral.UI;
 using MiniJSON;
 using RaceCentral.Networking;
 using System;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using System.Linq;
 using RaceCentral.Azure.Models;
 

@@ -4,7 +4,7 @@ using Bellaria.Azure;
 using Bellaria.Facebook;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,7 @@ namespace Bellaria.Azure {
 	using BestHTTP.SignalR.Messages;
 	using BestHTTP.SignalR.Hubs;
 	using RaceCentral.Azure.Models;
-    using RaceCentral.Enums;
+    using static RaceCentral.Enums;
 
     /// <summary>
     /// Scene component that owns the one hub connection and re-raises server pushes and call

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing.Security;
 using NDebug = Bellaria.NoobDebug.NoobDebug;
 using NLog = Bellaria.NoobDebug.NoobDebug.Log;
 using NLogType = Bellaria.NoobDebug.NoobDebug.LogType;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 
 namespace Bellaria.IAP
 {

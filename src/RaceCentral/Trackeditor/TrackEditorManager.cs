@@ -9,7 +9,7 @@ using RaceCentral;
 using RaceCentral.Azure.Models;
 using RaceCentral.System;
 using RaceCentral.UI;
-using RaceCentralClient;
+using static RaceCentralClient;
 
 namespace RaceCentral.Trackeditor
 {

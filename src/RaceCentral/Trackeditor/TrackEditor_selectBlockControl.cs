@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Enums;
+using static RaceCentral.Enums;
 
 using Random = UnityEngine.Random;
 

@@ -1,4 +1,4 @@
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using UnityEngine.UI;
 using Bellaria.Localization;
 using UnityEngine;
