@@ -1,6 +1,5 @@
 using UnityEngine;
 using RaceCentral;
-using Race;
 using Bellaria.AnalyticsSystem;
 using RaceCentral.Azure;
 

@@ -3,6 +3,7 @@ using UnityEngine;
 using RaceCentral;
 using Bellaria;
 using static RaceCentral.Enums;
+using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using RaceCentral.Azure.Models;
 using static RaceCentral.Enums;
+using CarPerformance = RaceCentral.Enums.CarPerformance;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
-using DG.Tweening;
 using static RaceCentral.Enums;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;

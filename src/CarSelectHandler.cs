@@ -4,6 +4,7 @@ using System.Linq;
 using Bellaria.AnalyticsSystem;
 using RaceCentral.Azure.Models;
 using static RaceCentral.Enums;
+using CarPerformance = RaceCentral.Enums.CarPerformance;
 using RaceCentral.System;
 using RaceCentral.UI;
 using UnityEngine;

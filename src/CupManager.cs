@@ -1,12 +1,10 @@
 using UnityEngine;
 using System;
-using RaceCentral.Utilities;
 using System.Collections.Generic;
 using RaceCentral.Azure.Models;
 using static RaceCentral.Enums;
 using RaceCentral.UI;
 using System.Linq;
-using ProCore.DataStructures;
 using Bellaria.Localization;
 
 /// <summary>
@@ -219,7 +217,7 @@ public class CupManager : MonoBehaviour
 	{
 		SelectedCup = paramCup;
 	}
-	public void ParticipateCup(string cupPoolId, bool paramParticipate)
+	public void ParticipateCup(string cupPoolId, bool paramParticipate = true)
 	{
 		SelectedCup.CupPoolId = cupPoolId;
         SelectedCup.Participated = paramParticipate;

@@ -5,7 +5,6 @@ using System.Collections;
 
 using Bellaria.Facebook;
 using Bellaria.Azure;
-using Bellaria.UI;
 
 using RaceCentral.Azure.Models;
 using Bellaria.GhostSystem;

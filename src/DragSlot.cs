@@ -5,7 +5,7 @@ using UnityEngine;
 /// moves it.
 /// </summary>
 public class DragSlot : MonoBehaviour {
-	private BrireNia.Trackeditor.TrackEditorManager TEM;
+	private RaceCentral.Trackeditor.TrackEditorManager TEM;
 	private bool _active;
 	private bool pressingDown;
 	private bool DragingSlot;
@@ -23,7 +23,7 @@ public class DragSlot : MonoBehaviour {
 	/// <summary>
 	/// The GameObject name must be the integer index of this cell in the track array.
 	/// </summary>
-	private int CurrentBlockInSlot { get { return BrireNia.Trackeditor.TrackEditorManager.instance.track [int.Parse (name)]; } }
+	private int CurrentBlockInSlot { get { return RaceCentral.Trackeditor.TrackEditorManager.instance.track [int.Parse (name)]; } }
 
 	public bool Active {
 		get {
@@ -47,7 +47,7 @@ public class DragSlot : MonoBehaviour {
 	}
 
 	void Start () {
-		TEM = GameObject.Find("TrackEditorGUI").GetComponent<BrireNia.Trackeditor.TrackEditorManager> ();
+		TEM = GameObject.Find("TrackEditorGUI").GetComponent<RaceCentral.Trackeditor.TrackEditorManager> ();
 	}
 	
 	// Update is called once per frame
@@ -59,12 +59,12 @@ public class DragSlot : MonoBehaviour {
 			}
 			// The pickup only starts when the press was held long enough, the grid is not
 			// scrolling, the cell does not hold block 18 and the pointer is still on this cell.
-			if (pressDownTime + DRAG_TIME < Time.time && !BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != 18 &&  TEM.MouseOverObj == gameObject ) {
+			if (pressDownTime + DRAG_TIME < Time.time && !RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != 18 &&  TEM.MouseOverObj == gameObject ) {
 				DragingBlock = CurrentBlockInSlot;
 				TEM.SlotSelectRotation = gameObject.transform.GetChild (0).rotation;
 				DragBlockType = TEM.track_block_type [int.Parse (name)];
 				TEM.selectBlock (18, TEM.BlockUsingHandler.FindTrackIntCategory(TEM.track_block_type));
-				TEM.selectedBlock_rotate = GetComponent<BrireNia.Trackeditor.TrackEditor_selectBlockControl> ().getRotate ();
+				TEM.selectedBlock_rotate = GetComponent<RaceCentral.Trackeditor.TrackEditor_selectBlockControl> ().getRotate ();
 				TEM.SetStartDragBlock (true);
 				// Selecting block 18 and then placing it here clears the cell; the block number
 				// and type were saved above so the block can be put down elsewhere.
@@ -72,7 +72,7 @@ public class DragSlot : MonoBehaviour {
 				pressingDown = false;
 				DragingSlot = true;
 				DragSetup = false;
-			} else if(BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid){
+			} else if(RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid){
 				pressingDown = false;
 				DragingSlot = false;
 				DragSetup = false;
@@ -119,7 +119,7 @@ public class DragSlot : MonoBehaviour {
 		TEM.isDragingSlot = true;
 		// Every block uses the same prefab; the block's own model is added to it on the next line.
 		DragObject = Instantiate(GetPrefab(DragingBlock.ToString()), Input.mousePosition, TEM.SlotSelectRotation) as GameObject;
-		BrireNia.Trackeditor.TrackEditorManager.instance.TrackGrid.GetComponent<Block3dModelsControl > ().SetModelOnDragObj (DragObject , DragingBlock, DragBlockType);
+		RaceCentral.Trackeditor.TrackEditorManager.instance.TrackGrid.GetComponent<Block3dModelsControl > ().SetModelOnDragObj (DragObject , DragingBlock, DragBlockType);
 		DragObject.GetComponent<Transform> ().localScale = new Vector3 (1, 1, 1);
 		DragObject.GetComponent<CanvasGroup>().blocksRaycasts = false;
 		TEM.SetStartDragBlock(true);
@@ -137,10 +137,10 @@ public class DragSlot : MonoBehaviour {
 			// A press only counts on an active, visible cell while no other drag is running and no
 			// popup or mask covers the grid.
 			if(	Active && !TEM.startDragBlock && InCameraArea &&  
-				!BrireNia.UI.PopupManager.instance.MaskButton.activeSelf && 
-				!BrireNia.UI.TrackEditorUIManager.instance.Mask.activeSelf && 
-				!UIDialogManager.instance.MaskButton.activeSelf && !BrireNia.UI.PopupManager.instance.IsPopUpOpen) {
-				BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
+				!RaceCentral.UI.PopupManager.instance.MaskButton.activeSelf && 
+				!RaceCentral.UI.TrackEditorUIManager.instance.Mask.activeSelf && 
+				!UIDialogManager.instance.MaskButton.activeSelf && !RaceCentral.UI.PopupManager.instance.IsPopUpOpen) {
+				RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
 				pressingDown = true;
 				pressDownTime = Time.time;
 			}
@@ -153,9 +153,9 @@ public class DragSlot : MonoBehaviour {
 		pressingDown = false;
 		// Release over a different cell drops a block picked up from a slot, but only if that cell
 		// is active and visible and blocks of that kind are left.
-		if (TEM.MouseOverObj != gameObject && !BrireNia.UI.PopupManager.instance.MaskButton.activeSelf  && !UIDialogManager.instance.MaskButton.activeSelf && 
-			!BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid  && TEM.MouseOverObj.GetComponent<DragSlot> ().InCameraArea && 
-			!BrireNia.UI.TrackEditorUIManager.instance.Mask.activeSelf && TEM.MouseOverObj.GetComponent<DragSlot> ().Active && 
+		if (TEM.MouseOverObj != gameObject && !RaceCentral.UI.PopupManager.instance.MaskButton.activeSelf  && !UIDialogManager.instance.MaskButton.activeSelf && 
+			!RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid  && TEM.MouseOverObj.GetComponent<DragSlot> ().InCameraArea && 
+			!RaceCentral.UI.TrackEditorUIManager.instance.Mask.activeSelf && TEM.MouseOverObj.GetComponent<DragSlot> ().Active && 
 			TEM.BlockUsingHandler.GetRemainingBlocks (TEM.selectedBlock, TEM.selectedBlock_type) > 0 && TEM.isDragingSlot) {
 			if (TEM.selectedBlock_type != 2) {
 				if (TEM.isDragingSlot) {
@@ -182,16 +182,16 @@ public class DragSlot : MonoBehaviour {
 			TEM.SetStartDragBlock (false);
 		}
 		// Scrolling is reset on every release, whether or not a block was placed.
-		BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
+		RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
 	}
 
 	void OnMouseUpAsButton(){
 		pressingDown = false;
 		// A tap on this cell either drops a block being moved or acts like pressing the cell's
 		// button.
-		if (TEM.MouseOverObj == gameObject && Active  && !BrireNia.UI.PopupManager.instance.MaskButton.activeSelf  && !UIDialogManager.instance.MaskButton.activeSelf && 
-			!BrireNia.Trackeditor.TrackEditorManager.instance.MouseOverBlocking && !BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid && InCameraArea && 
-			!BrireNia.UI.TrackEditorUIManager.instance.Mask.activeSelf) {
+		if (TEM.MouseOverObj == gameObject && Active  && !RaceCentral.UI.PopupManager.instance.MaskButton.activeSelf  && !UIDialogManager.instance.MaskButton.activeSelf && 
+			!RaceCentral.Trackeditor.TrackEditorManager.instance.MouseOverBlocking && !RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid && InCameraArea && 
+			!RaceCentral.UI.TrackEditorUIManager.instance.Mask.activeSelf) {
 			if (TEM.isDragingSlot) {
 				TEM.placeBlockInGrid (int.Parse (TEM.MouseOverObj.name), TEM.SlotSelectRotation);
 				TEM.selectBlock (-1, TEM.BlockUsingHandler.FindTrackIntCategory(TEM.track_block_type));
@@ -200,7 +200,7 @@ public class DragSlot : MonoBehaviour {
 			}
 		} 
 		TEM.SetStartDragBlock (false);
-		BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
+		RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ public class DragSlot : MonoBehaviour {
 	/// leaving the edges for UI bars.
 	/// </summary>
 	bool isInCameraArea(){
-		placeInCamera = BrireNia.Trackeditor.TrackEditorManager.instance.GridCamera.ScreenToViewportPoint(Input.mousePosition);
+		placeInCamera = RaceCentral.Trackeditor.TrackEditorManager.instance.GridCamera.ScreenToViewportPoint(Input.mousePosition);
 
 		if (placeInCamera.x > 0.1f && placeInCamera.x < 0.9f && placeInCamera.y < 0.85f && placeInCamera.y > 0.25f) {
 			return true;

@@ -1,4 +1,3 @@
-using Bellaria.Services.SignalRCore;
 using RaceCentral.Azure.Models;
 using static RaceCentral.Enums;
 using RaceCentral.UI;
@@ -6,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using RaceCentral.DataStructures;
-using SignalRWebSocketService;
 
 /// <summary>
 /// Forwards logged errors and exceptions to the backend, with duplicate messages cached and sends
@@ -53,7 +50,7 @@ public class ErrorManager : MonoBehaviour {
         }
     }
 
-    public static void ShowFatalError(string message, string header, Action callback = null)
+    public static void ShowFatalError(string message, string header = null, Action callback = null)
     {
         RaceCentralClient.UtilApi.SendError(message, "SELF_RAISED");
         if (callback != null)

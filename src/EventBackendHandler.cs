@@ -2,7 +2,6 @@ using UnityEngine;
 using Bellaria;
 using Bellaria.Azure;
 using Bellaria.Localization;
-using Bellaria.Audio;
 using RaceCentral.Azure.Models;
 using System;
 

@@ -5,13 +5,12 @@ using UnityEngine;
 using System;
 using System.Threading;
 using Bellaria;
-using Bellaria.Audio;
 using Bellaria.Localization;
 using static RaceCentral.Enums;
-using RaceCentral.Ghosts;
 using RaceCentral.UI;
 using Bellaria.GhostSystem;
 using RaceCentral.Azure.Models;
+using Bellaria.Azure;
 using System.Collections.Generic;
 using RaceCentral;
 

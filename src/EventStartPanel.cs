@@ -4,8 +4,6 @@ using System.Collections;
 using System.Linq;
 
 using RaceCentral.Azure.Models;
-using Bellaria.UI;
-using Exceptions.Azure;
 using Bellaria.GhostSystem;
 using Bellaria;
 using Bellaria.Azure;

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 /// Scene flow and the race state shared between scenes. Most of it is static, so it lives on across
 /// scene loads; the object named "GameManager" in each scene carries the instance members.
 /// </summary>
-public class GameManager : MonoBehaviour
+public partial class GameManager : MonoBehaviour
 {
     /// <summary>
     /// The scene the Preloader loads next; callers set it, then load the PreloaderScene.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using Bellaria.Azure;
-using Bellaria.Facebook.Examples;
 using Bellaria.GhostSystem;
 using RaceCentral.Azure;
 using RaceCentral.UI;
@@ -100,16 +99,16 @@ public class GameManagerBackendHandler : MonoBehaviour
     {
         RaceCentralClient.MapDataApi.Send(
             slot: slot,
-            rating: paramTrackValue,
+            trackValue: paramTrackValue,
             laps: paramLaps,
             blocks: paramBlocks,
             rotations: paramRotations,
-            blockTypes: paramTypes,
-            specials: paramSpecials,
-            totalTime: paramTotalTime,
-            targetTimes: paramTargetTime,
-            vehicleData: paramCar,
-            ghostData: paramGhostData,
+            types: paramTypes,
+            decorations: paramSpecials,
+            total: paramTotalTime,
+            lapTimes: paramTargetTime,
+            vehicle: paramCar,
+            ghostCarDataString: paramGhostData,
             callback: AddTrackCallback
         );
     }
@@ -120,12 +119,12 @@ public class GameManagerBackendHandler : MonoBehaviour
         {
             RaceCentralClient.HighscoreApi.GetCupScore(
                 mapId: GameManager.CurrentTrackId,
-                numHighscores: 10,
+                limit: 10,
                 sortBy: SortBy.Total,
                 cupId: CupManager.SelectedCup.CupId,
-                poolId: CupManager.SelectedCup.CupPoolId,
+                cupPoolId: CupManager.SelectedCup.CupPoolId,
                 callback: GetCupScoreCallback,
-                currentPage: 0
+                offset: 0
             );
             RaceCentralClient.GhostApi.GetCupPoolGhosts(GameManager.CurrentTrackId, CupManager.SelectedCup.CupPoolId, 10, MultiGhostCallback);
         }

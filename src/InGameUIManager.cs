@@ -1,16 +1,10 @@
 using System;
 using RaceCentral.Azure.Models;
-using RaceCentral.Azure.Managers;
 using RaceCentral.UI;
 using static RaceCentral.Enums;
 using RaceCentral.System;
-using RaceCentralClient.Urls;
-using RaceCentralClient.Serializables;
-using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using Security;
 
 /// <summary>
 /// An manager class for main scene GUI

@@ -7,7 +7,7 @@ using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Blocks = RaceCentral.Enums.Blocks;
+using BlockIds = RaceCentral.Enums.Blocks;
 
 /// <summary>
 /// Renders a square preview sprite of a saved track laid out on a 14 x 14 grid (196 cells), cropped
@@ -127,10 +127,10 @@ public class MapPreviewManager : MonoBehaviour {
                         Sprite sprite;
                         if (TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], 0) != null) {
                             sprite = TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], int.Parse(trackBlocksType[i]));
-                        } else if (trackBlocks[i] == ((int) Blocks.Standard).ToString()) {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                        } else if (trackBlocks[i] == ((int) BlockIds.Standard).ToString()) {
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                         } else {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                             PopupManager.ShowNotification(string.Empty, "Good news!\nA new update is available!", PopupType.Error, VersionMismatchCallback);
                         }
                         spriteposition = sprite.rect;
@@ -144,10 +144,10 @@ public class MapPreviewManager : MonoBehaviour {
                         Sprite sprite;
                         if (TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], 0) != null) {
                             sprite = TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], 0);
-                        } else if (trackBlocks[i] == ((int) Blocks.Standard).ToString()) {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                        } else if (trackBlocks[i] == ((int) BlockIds.Standard).ToString()) {
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                         } else {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                             PopupManager.ShowNotification(string.Empty, "Good news!\nA new update is available!", PopupType.Error, VersionMismatchCallback);
                         }
                         spriteposition = sprite.rect;
@@ -161,10 +161,10 @@ public class MapPreviewManager : MonoBehaviour {
                         Sprite sprite;
                         if (TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], 0) != null) {
                             sprite = TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i], 0);
-                        } else if (trackBlocks[i] == ((int) Blocks.Standard).ToString()) {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                        } else if (trackBlocks[i] == ((int) BlockIds.Standard).ToString()) {
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                         } else {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                             PopupManager.ShowNotification(string.Empty, "Good news!\nA new update is available!", PopupType.Error, VersionMismatchCallback);
                         }
                         spriteposition = sprite.rect;
@@ -180,10 +180,10 @@ public class MapPreviewManager : MonoBehaviour {
                         // "G" appended.
                         if (TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i] + "G", 0) != null) {
                             sprite = TrackBlockSpriteHandler.getPreviewSprite(trackBlocks[i] + "G", 0);
-                        } else if (trackBlocks[i] == ((int) Blocks.Standard).ToString()) {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                        } else if (trackBlocks[i] == ((int) BlockIds.Standard).ToString()) {
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                         } else {
-                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), int.Parse(trackBlocksType[i]));
+                            sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), int.Parse(trackBlocksType[i]));
                             PopupManager.ShowNotification(string.Empty, "Good news!\nA new update is available!", PopupType.Error, VersionMismatchCallback);
                         }
                         spriteposition = sprite.rect;
@@ -195,10 +195,10 @@ public class MapPreviewManager : MonoBehaviour {
                 } else if (trackBlocksType[i] == "2") {
                     // Type 2 cells always draw the Standard sprite, whatever block they hold.
                     Sprite sprite;
-                    if (TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), 0) != null) {
-                        sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), 0);
+                    if (TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), 0) != null) {
+                        sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), 0);
                     } else {
-                        sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) Blocks.Standard).ToString(), 0);
+                        sprite = TrackBlockSpriteHandler.getPreviewSprite(((int) BlockIds.Standard).ToString(), 0);
                     }
                     spriteposition = sprite.rect;
                     GetComponent<GraphicUtils>()._texture = sprite.texture;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Bellaria;
-using DG.Tweening;
 using UnityEngine.UI;
 using System;
 using Bellaria.Localization;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 /// <summary>
 /// Has no members, so attaching it adds no behaviour.
 /// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using RaceCentral.Azure.Models;
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using Com.LuisPedroFonseca.ProCamera2D;
 using static RaceCentral.Enums;
 using RaceCentral;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using BrireNia;
-using TrackTypeCategorys = BrireNia.Enums.TrackTypeCategorys;
+using RaceCentral;
+using TrackTypeCategorys = RaceCentral.Enums.TrackTypeCategorys;
 using UnityEngine;
 /// <summary>
 /// Builds a track from the 14x14 block grid in GameManager, registers its checkpoints, places the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BrireNia.UI;
+using RaceCentral.UI;
 
 /// <summary>
 /// Two-finger pinch moves the editor camera along local Z, clamped to MIN_SCALE..MAX_SCALE.

@@ -68,7 +68,7 @@ public class TransitionDialog : BaseDialog
     /// hardLockTime is a minimum display time in seconds. Texts are shown one per phase; with none
     /// given, three localized defaults are used.
     /// </summary>
-    public void Init(HeaderType headerType, int phases, float? hardLockTime = null, params string[] texts)
+    public void Init(HeaderType headerType, int phases = 1, float? hardLockTime = null, params string[] texts)
     {
         // Reset our stuff
         _currentPhase = 0;

@@ -1,13 +1,12 @@
 using UnityEngine;
-using DG.Tweening;
 using RaceCentral.UI;
 using UnityEngine.UI;
 using RaceCentral.System;
 using Bellaria;
 using static RaceCentral.Enums;
+using CarPerformance = RaceCentral.Enums.CarPerformance;
 using RaceCentral.Azure.Models;
 using Bellaria.AnalyticsSystem;
-using Bellaria.Logging;
 
 /// <summary>
 /// Singleton for the garage tuning screen: prices, upgrade levels, pip display and performance

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using RaceCentral;
 using RaceCentral.UI;
-using MiniJSON;
-using RaceCentral.Networking;
 using System;
 using static RaceCentral.Enums;
 using System.Linq;

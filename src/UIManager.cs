@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Debug = UnityEngine.Debug;
-using DG.Tweening;
 using System.Linq;
 using UnityEngine.UI;
 using Bellaria.Localization;
@@ -10,7 +9,6 @@ using static RaceCentralClient;
 using RaceCentral.System;
 using static RaceCentral.Enums;
 using Bellaria.AnalyticsSystem;
-using Bellaria.Chat;
 using Bellaria.AdsSystem;
 using Bellaria;
 using RaceCentral.UI;
@@ -593,7 +591,7 @@ public class UIManager : BaseUIManager
             print("Boss!");
 
             MenuSoundManager.instance.PlayStartIgnitionSound();
-            BossManager.Instance.StartBoss(startingImmediately: false);
+            BossManager.Instance.StartBoss();
         }
     }
     public void StartCup(int paramCostTickets = 0)
@@ -984,7 +982,7 @@ public class UIManager : BaseUIManager
         GameManager.CurrentTrackId = paramTrack.ToString();
     }
 
-    public void Confirm(Popup type, Action in_confirmationFunction, string text, string headerText = null)
+    public void Confirm(RaceCentral.Enums.Popup type, Action in_confirmationFunction, string text, string headerText = null)
     {
         PopupManager.ShowCustomPopup(headerText, text, type, in_confirmationFunction);
     }

@@ -10,9 +10,9 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
 	private Object Prefab;
 	private float startYPoint, blocksize = 1f;
 	private bool StartDrag, SetUpDone;
-	private BrireNia.Trackeditor.TrackEditorManager TEM;
-	private BrireNia.Trackeditor.TrackEditor_selectBlockControl ValueControl {
-		get { return GetComponentInChildren<BrireNia.Trackeditor.TrackEditor_selectBlockControl>(); }
+	private RaceCentral.Trackeditor.TrackEditorManager TEM;
+	private RaceCentral.Trackeditor.TrackEditor_selectBlockControl ValueControl {
+		get { return GetComponentInChildren<RaceCentral.Trackeditor.TrackEditor_selectBlockControl>(); }
 	}
 	private BarScrollControl BSC;
 	private Vector3 DragStartPoint, Mousepoint;
@@ -22,7 +22,7 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
 
 	// Use this for initialization
 	void Start () {
-		TEM = GameObject.Find ("TrackEditorGUI").GetComponent<BrireNia.Trackeditor.TrackEditorManager> ();
+		TEM = GameObject.Find ("TrackEditorGUI").GetComponent<RaceCentral.Trackeditor.TrackEditorManager> ();
 		SetPrefab ();
 		// Drag setup only starts once the pointer rises above twice the bar's screen height, so
 		// horizontal swipes inside the bar keep scrolling it.
@@ -37,21 +37,21 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler {
 				// Once a start line is set, block 2 can only be dragged when the selected type is
 				// 2.
 				if (!TEM.isStartLine || (TEM.isStartLine && blockNum != 2 || TEM.selectedBlock_type == 2)) {
-					if (BrireNia.Trackeditor.TrackEditorManager.EraserMode) {
-						BrireNia.Trackeditor.TrackEditorManager.instance.setEraserMode ();
+					if (RaceCentral.Trackeditor.TrackEditorManager.EraserMode) {
+						RaceCentral.Trackeditor.TrackEditorManager.instance.setEraserMode ();
 					}
 					DragItem = Instantiate (Prefab, Input.mousePosition, ValueControl.GetQuaternionRotation) as GameObject;
 					// Only the X rotation is cleared, so the tilt of the selector is dropped but Y
 					// and Z rotation stay.
 					DragItem.transform.localEulerAngles = new Vector3 (0, DragItem.transform.localEulerAngles.y, DragItem.transform.localEulerAngles.z);
 					DragItem.name = PrefabName;
-					BrireNia.Trackeditor.TrackEditorManager.instance.TrackGrid.GetComponent<Block3dModelsControl> ().SetModelOnDragObj (DragItem, int.Parse (PrefabName), blockType);
+					RaceCentral.Trackeditor.TrackEditorManager.instance.TrackGrid.GetComponent<Block3dModelsControl> ().SetModelOnDragObj (DragItem, int.Parse (PrefabName), blockType);
 					// The drag copy must not block raycasts, or it would hide the grid slot under
 					// the pointer.
 					DragItem.GetComponent<CanvasGroup> ().blocksRaycasts = false;
 					TEM.selectBlock (int.Parse (PrefabName), blockType);
 					TEM.SetStartDragBlock (true);
-					BrireNia.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
+					RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid = false;
 					DragItem.GetComponent<Transform> ().localScale = new Vector3 (blocksize, blocksize, blocksize);
 					BSC.setIsDrag (true);
 					SetUpDone = true;

@@ -386,7 +386,8 @@ namespace RaceCentral
 		{
 			Normal,
 			Drift,
-			Air
+			Air,
+			Accelerate
 		}
 	
 		public enum SurfaceBooster
@@ -429,7 +430,8 @@ namespace RaceCentral
 			Event,
 			Tutorial,
 			TrackEditor,
-			Boss
+			Boss,
+			TimeTrial
 		}
 
 		public enum Popup
@@ -609,6 +611,25 @@ namespace RaceCentral
 			Large,
 			Medium,
 			Small
+		}
+
+		/// <summary>
+		/// Block ids: Empty is the blank cell (DEFAULT_BACKGROUND_BLOCK0), Standard the default
+		/// background block (DEFAULT_BACKGROUND_BLOCK1).
+		/// </summary>
+		public enum Blocks
+		{
+			Empty = DEFAULT_BACKGROUND_BLOCK0,
+			Standard = DEFAULT_BACKGROUND_BLOCK1
+		}
+
+		/// <summary>
+		/// Indices into the BLOCK2X2 / BLOCK1X1 size pairs.
+		/// </summary>
+		public enum BLOCKSIZE
+		{
+			WIDTH,
+			HEIGHT
 		}
 
 		public enum UpgradeType

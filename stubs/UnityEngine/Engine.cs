@@ -433,6 +433,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            if (source.transform is RectTransform rect) go.RectTransform().CopyLayout(rect);
             go.SetActive(source.activeSelf);
             map[source] = go;
             map[source.transform] = go.transform;
@@ -456,7 +457,7 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.DeclaringType != typeof(Object) && !f.IsInitOnly) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (f.DeclaringType != typeof(Object) && !f.IsInitOnly && !f.IsNotSerialized) f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 
         // References inside the cloned hierarchy point at the clones; arrays, lists and serializable data are copied.

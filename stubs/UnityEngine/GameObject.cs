@@ -58,8 +58,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+        // The components a script requires come first, as in the engine.
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+            if (type == typeof(RectTransform)) return RectTransform();
+            if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(type)) RectTransform();
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
@@ -69,7 +74,24 @@ namespace UnityEngine
 
         static bool Matches(Component c, Type type) { return !c.destroyed && type.IsInstanceOfType(c); }
 
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => Matches(c, type)); }
+        public Component GetComponent(Type type)
+        {
+            if (type == typeof(RectTransform)) return RectTransform();
+            return components.FirstOrDefault(c => Matches(c, type));
+        }
+
+        // The scenes are not loaded, so any object asked for its RectTransform is taken for a UI object: its Transform becomes one.
+        internal RectTransform RectTransform()
+        {
+            if (!(transform is RectTransform))
+            {
+                RectTransform rt = new RectTransform();
+                transform.MoveTo(rt);
+                components[components.IndexOf(transform)] = rt;
+                transform = rt;
+            }
+            return (RectTransform)transform;
+        }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
@@ -105,17 +127,17 @@ namespace UnityEngine
             return default(T);
         }
 
-        // Finds an active object by name, or by a path such as "Grid/12" from a root object.
+        // Finds an active object by name, or by a path such as "Grid/12" (from a root object when it begins with '/').
         public static GameObject Find(string name)
         {
+            bool rooted = name.StartsWith("/");
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
             string rootName = slash < 0 ? path : path.Substring(0, slash);
             foreach (GameObject go in Engine.SceneObjects())
             {
-                if (!go.activeInHierarchy || go.name != rootName) continue;
+                if (!go.activeInHierarchy || go.name != rootName || (rooted && go.transform.parent != null)) continue;
                 if (slash < 0) return go;
-                if (go.transform.parent != null) continue;
                 Transform t = go.transform.Find(path.Substring(slash + 1));
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }

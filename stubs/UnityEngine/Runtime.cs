@@ -1,7 +1,9 @@
-// Stand-in for Unity's Time, Debug, Application, coroutine yields and AsyncOperation, read from the engine loop.
+// Stand-in for the Unity engine's Time, Debug, Application, coroutine yields and AsyncOperation, read from the engine loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -38,6 +40,7 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message?.ToString() ?? "Null", Environment.StackTrace); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
     }
 
@@ -57,6 +60,35 @@ namespace UnityEngine
             System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "unity3d");
 
         public static void Quit() { Engine.Quit(); }
+
+        // Nothing is opened on this host: the address is logged.
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+
+        // The player settings' default, as no build settings exist here.
+        public static string bundleIdentifier { get; set; } = "com.Company.ProductName";
+
+        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
+
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return RuntimePlatform.WindowsPlayer;
+                return RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        // The machine's language, as the engine reads it from the system.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo c = CultureInfo.CurrentUICulture;
+                while (!c.IsNeutralCulture && !Equals(c.Parent, CultureInfo.InvariantCulture) && c.Parent != c) c = c.Parent;
+                SystemLanguage lang;
+                return Enum.TryParse(c.EnglishName, out lang) ? lang : SystemLanguage.Unknown;
+            }
+        }
     }
 
     public class YieldInstruction { }

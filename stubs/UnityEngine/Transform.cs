@@ -73,6 +73,19 @@ namespace UnityEngine
 
         public Transform FindChild(string path) { return Find(path); }
 
+        // Hands this transform's place, pose and children to the RectTransform that replaces it on a UI object.
+        internal void MoveTo(Transform t)
+        {
+            t.owner = owner;
+            t.localPosition = localPosition; t.rot = rot; t.localScale = localScale;
+            t.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = t;
+            t.children.AddRange(children);
+            foreach (Transform c in children) c.parentTransform = t;
+            children.Clear();
+            parentTransform = null;
+        }
+
         public bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
@@ -110,6 +123,15 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             Vector3 local = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
+                return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
+            }
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }

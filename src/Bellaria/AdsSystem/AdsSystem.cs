@@ -3,7 +3,6 @@ namespace Bellaria.AdsSystem
     using Bellaria.AnalyticsSystem;
     using Bellaria.Azure;
     using Bellaria.Localization;
-    using Race;
     using RaceCentral.Azure;
     using RaceCentral.Azure.Models;
     using UnityEngine;
@@ -393,7 +392,7 @@ namespace Bellaria.AdsSystem
                     break;
             }
             if (transaction != null)
-                PlayerProgression.UpdateStats(transaction, StatsChangeType.WatchedAd, Item.Default);
+                PlayerProgression.UpdateStats(transaction, StatsChangeType.WatchedAd, RaceCentral.Azure.Models.Item.Default);
             if (SoundManager.MusicEnabled)
             {
                 SoundManager.instance.TogglePause(false);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bellaria.Core;
 
 namespace Bellaria.GameServices
 {

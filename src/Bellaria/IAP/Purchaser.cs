@@ -1,13 +1,9 @@
 using System;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
-using RaceCentralNet.Common;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
-using NDebug = Bellaria.NoobDebug.NoobDebug;
-using NLog = Bellaria.NoobDebug.NoobDebug.Log;
-using NLogType = Bellaria.NoobDebug.NoobDebug.LogType;
 using static RaceCentral.Enums;
 
 namespace Bellaria.IAP
@@ -627,12 +623,12 @@ namespace Bellaria.IAP
 
         private void AddCoins(int amount)
         {
-            PlayerProgression.UpdateStats(new StatsTransaction(amount, 0, 0, 0), StatsChangeType.BoughtIap, Item.Default);
+            PlayerProgression.UpdateStats(new StatsTransaction(amount, 0, 0, 0), StatsChangeType.BoughtIap, RaceCentral.Azure.Models.Item.Default);
         }
 
         private void AddTickets(int amount)
         {
-            PlayerProgression.UpdateStats(new StatsTransaction(0, amount, 0, 0), StatsChangeType.BoughtIap, Item.Default);
+            PlayerProgression.UpdateStats(new StatsTransaction(0, amount, 0, 0), StatsChangeType.BoughtIap, RaceCentral.Azure.Models.Item.Default);
         }
         private void TryToClaimPurchase(string purchase)
         {
@@ -745,11 +741,11 @@ namespace Bellaria.IAP
 
     public void LogFacebookEvent(PurchaseEventArgs args)
     {
-        if (Facebook.Unity.FB.IsLoggedIn)
+        if (global::Facebook.Unity.FB.IsLoggedIn)
         {
             var dic = new System.Collections.Generic.Dictionary<string, object>();
             dic.Add("IAPID", args.purchasedProduct.definition.id);
-            Facebook.Unity.FB.LogPurchase((float)args.purchasedProduct.metadata.localizedPrice, args.purchasedProduct.metadata.isoCurrencyCode, dic);
+            global::Facebook.Unity.FB.LogPurchase((float)args.purchasedProduct.metadata.localizedPrice, args.purchasedProduct.metadata.isoCurrencyCode, dic);
         }
     }
     }

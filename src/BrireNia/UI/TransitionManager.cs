@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-namespace BrireNia.UI
+namespace RaceCentral.UI
 {
     public class TransitionManager : MonoBehaviour
     {

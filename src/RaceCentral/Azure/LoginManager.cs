@@ -1,7 +1,6 @@
 using Bellaria;
 using Bellaria.Azure;
 using Bellaria.Localization;
-using Bellaria.Utility;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using System;

@@ -2,7 +2,6 @@ using static RaceCentral.Enums;
 using UnityEngine.UI;
 using Bellaria.Localization;
 using UnityEngine;
-using DG.Tweening;
 
 namespace RaceCentral.UI
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Bellaria.Localization;
-using UnityStandardAssets.ImageEffects;
 using Random = UnityEngine.Random;
 
 namespace RaceCentral.UI
@@ -30,8 +29,8 @@ namespace RaceCentral.UI
         public RewardCardItem MultiplierItem;
         public RewardCardItem CoinItem;
         private Animator animator;
-        public System.Collections.Generic.List<RewardCardItem> Rewards;
-        public System.Collections.Generic.List<RewardCardItem> TutorialRewards;
+        public global::System.Collections.Generic.List<RewardCardItem> Rewards;
+        public global::System.Collections.Generic.List<RewardCardItem> TutorialRewards;
 
         /// <summary>
         /// Looked up on every access rather than cached.

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Bellaria;
+using Bellaria.Extensions;
 using Bellaria.Facebook;
 using RaceCentral.Azure.Models;
-using RaceCentral.Career;
 using RaceCentral.System;
 using UnityEngine;
 using UnityEngine.UI;

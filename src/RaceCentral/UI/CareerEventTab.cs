@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Bellaria.Azure;
 using Bellaria.Facebook;
 using System.Linq;

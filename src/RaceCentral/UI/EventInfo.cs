@@ -3,7 +3,6 @@ using Bellaria.Facebook;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using Sprites = Bellaria.Item.Sprites;
 
 namespace RaceCentral.UI
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using RaceCentral.Azure.Models;
 using Bellaria.Facebook;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

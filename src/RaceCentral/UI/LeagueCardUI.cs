@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Bellaria.Azure;
 using Bellaria.Facebook;
 using Bellaria.GhostSystem;
-using Bellaria.Util.Colors;
 
 using RaceCentral.Azure.Models;
 

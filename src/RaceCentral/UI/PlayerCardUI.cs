@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Bellaria;
 using Bellaria.Azure;
 using Bellaria.Localization;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace RaceCentral.UI {
+    using System = global::System;
     public class CustomButton {
         public string Text;
         public Sprite DefaultSprite;

@@ -2,22 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using RaceCentral.Azure.Models;
 using RaceCentral.System;
 using Bellaria;
 using Bellaria.Azure;
-using Bellaria.Audio;
 using Bellaria.Localization;
-using Bellaria.Encryption;
-using Bellaria.Asset;
-using Bellaria.Components;
-using Bellaria.Tools;
-using Bellaria.ApplicationSetting;
-using Bellaria.SelfDo;
 using Bellaria.Facebook;
-using Bellaria.Unity;
-using Bellaria.Web;
 
 namespace RaceCentral.UI
 {

@@ -6,7 +6,7 @@ namespace RaceCentral.UI
     using Bellaria.GameServices;
     using RaceCentral;
     using RaceCentral.Azure.Models;
-    using System;
+    using global::System;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -4,11 +4,10 @@ namespace RaceCentral.UI
     using Bellaria.Azure;
     using Bellaria.IAP;
     using RaceCentral.Azure.Models;
-    using RaceCentral.DataActions;
-    using RaceCentral.System;
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
+        using RaceCentral.System;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -6,10 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Bellaria;
 using Bellaria.Azure;
-using Bellaria.Audio;
-using Bellaria.Encryption;
 using Bellaria.Localization;
-using Bellaria.Web;
 
 namespace RaceCentral.UI
 {

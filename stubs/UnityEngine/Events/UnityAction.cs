@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events delegates.
+// Stands in for the Unity engine (UI events): the UnityAction delegates.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();

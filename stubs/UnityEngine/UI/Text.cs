@@ -1,7 +1,7 @@
-// Stand-in for Unity's UI Text: a plain holder of the text it shows.
+// Stands in for the Unity engine (UI): Text, a plain holder of the text it shows.
 namespace UnityEngine.UI
 {
-    public class Text : Behaviour
+    public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
     }

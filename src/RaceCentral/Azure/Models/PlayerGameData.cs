@@ -19,7 +19,7 @@ namespace RaceCentral.Azure.Models
 
         #region Properties (5) 
 
-        public Bellaria.System.DeviceInfo DeviceInfo
+        public Bellaria.DeviceInfo DeviceInfo
         {
             get;
             set;

@@ -1,0 +1,6 @@
+public enum CarClass
+{
+    Street,
+    Rally,
+    Race
+}

@@ -1,0 +1,9 @@
+namespace RaceCentral.UI
+{
+    /// <summary>
+    /// Shows the credits; its texts are in the scene.
+    /// </summary>
+    public class CreditsDialog : BaseDialog
+    {
+    }
+}
