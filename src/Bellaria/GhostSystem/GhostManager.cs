@@ -10,7 +10,7 @@ using UnityEngine;
 namespace Bellaria.GhostSystem
 {
     /// <summary>
-    /// Sits on the player's car: records it from the race start to the finish, and replays the
+    /// Sits on the player's car: records it from each race start to the finish, and replays the
     /// ghosts added for the race on copies of GhostCarPrefab, on the same race clock.
     /// </summary>
     public class GhostManager : GhostBase
@@ -67,7 +67,11 @@ namespace Bellaria.GhostSystem
         protected override void LateUpdate()
         {
             base.LateUpdate();
-            if (!Active && !recorded && GameManager.IsRaceStart)
+            if (!GameManager.IsRaceStart)
+            {
+                recorded = false;
+            }
+            else if (!Active && !recorded)
             {
                 StartAction();
             }

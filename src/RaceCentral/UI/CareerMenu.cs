@@ -22,6 +22,16 @@ namespace RaceCentral.UI
         public Image BossImage;
         public Text BossLineText;
 
+        /// <summary>
+        /// The tabs are closed with the menu, so that opening it again starts only the tab that
+        /// Initialize chooses (an enabled tab sets itself up for its mode).
+        /// </summary>
+        private void OnDisable()
+        {
+            foreach (CareerBaseTab tab in Tabs)
+                tab.gameObject.SetActive(false);
+        }
+
         public T GetTab<T>() where T : class
         {
             return Tabs.OfType<T>().FirstOrDefault();
