@@ -281,7 +281,8 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// Keeps the player's session position; a new session best lap becomes the ghost's score.
+    /// Keeps the player's session position and tells the HUD; a new session best lap becomes the
+    /// ghost's score.
     /// </summary>
     void SendEventScoreCallback(Result<PostEventScoreResult> response, float lap)
     {
@@ -300,6 +301,7 @@ public partial class GameManager
             EventManager.CurrentPlayerEventSessionBestLapId = response.Data.HighscoreId;
             EventManager.Instance.SendGhost();
         }
+        InGameHUD.EventResultUpdated(response.Data.PlayerPosition);
     }
 
     /// <summary>

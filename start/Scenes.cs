@@ -1,76 +1,77 @@
 // The scenes' content: the objects each scene's code expects, created as the engine would load them.
-// Scenes are engine assets and are not written; a serialized reference gets a blank object of its type.
-using System;
-using System.Collections;
-using System.Reflection;
+using RaceCentral.UI;
 using UnityEngine;
 
 namespace Start
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Build(string scene)
         {
+            SceneContent s = new SceneContent();
             switch (scene)
             {
                 case "SplashScene":
-                    Add<SplashScene>("SplashScene");
+                    s.Add<SplashScene>();
                     break;
                 case "InitScene":
-                    Add<InitScene>("InitScene");
+                    Init(s);
                     break;
                 case "PreloaderScene":
-                    Add<Preloader>("Preloader");
+                    s.Add<Preloader>();
                     break;
                 case "MenuScene":
-                    Add<GameManager>("GameManager");
+                    Menu(s);
                     break;
             }
+            s.Wire();
         }
 
-        /// <summary>A scene object named as the game finds it, carrying the script with its references filled.</summary>
-        public static T Add<T>(string name, Transform parent = null) where T : Component
+        // Loaded once, additively: the managers that live on across scenes, and the tutorial prefab.
+        static void Init(SceneContent s)
         {
-            GameObject go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            T component = go.AddComponent<T>();
-            Fill(component);
-            return component;
+            s.Add<InitScene>().TutorialObject = s.Prefab<TutorialManager>();
+            s.Add<AsyncHandler>();
+            s.Add<MenuNavigationUIManager>();
+            s.Add<TransitionManager>();
+            s.Add<Bellaria.Localization.BellariaLanguageManager>();
+            s.Add<Bellaria.AdsSystem.AdsSystem>();
+            s.Add<Bellaria.Facebook.FacebookUtil>();
+            s.Add<Bellaria.Azure.MobileApp>();
+            s.Add<BulletTime>();
         }
 
-        /// <summary>
-        /// What the engine's serializer gives a script: each serialized field left empty gets a blank value
-        /// of its type (an empty string, array or list, a new data object, a placeholder object or asset).
-        /// </summary>
-        public static void Fill(object target)
+        static void Menu(SceneContent s)
         {
-            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Component).Assembly && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.IsNotSerialized) continue;
-                    object value = f.GetValue(target);
-                    if (value == null || (value is UnityEngine.Object o && !o)) f.SetValue(target, Blank(f.FieldType, f.Name));
-                }
-        }
-
-        static object Blank(Type type, string name)
-        {
-            if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (typeof(GameObject) == type) return Placeholder(name);
-            if (typeof(Component).IsAssignableFrom(type))
-                return type.IsAbstract ? null : Placeholder(name).AddComponent(type);
-            if (typeof(UnityEngine.Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract)
-                return null;
-            if ((type.IsSerializable || typeof(IList).IsAssignableFrom(type)) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
-            return null;
-        }
-
-        /// <summary>A blank asset (a prefab or a reference the scene would have set), outside the scene's live objects.</summary>
-        static GameObject Placeholder(string name)
-        {
-            return Engine.Asset(name);
+            s.Add<GameManager>("GameManager");
+            s.Add<UIManager>();
+            s.Add<UIDialogManager>();
+            s.Add<PopupManager>();
+            s.Add<StartManager>();
+            s.Add<RaceCentralClient>();
+            s.Add<RaceCentral.Azure.LoginManager>();
+            s.Add<Bellaria.Azure.SignalR>();
+            s.Add<ErrorManager>();
+            s.Add<MenuSoundManager>();
+            s.Add<QuestManager>();
+            s.Add<GameManagerBackendHandler>();
+            s.Add<UIManagerBackendHandler>();
+            s.Add<CupBackendHandler>();
+            s.Add<EventBackendHandler>();
+            s.Add<RaceCentral.System.TutorialBackendHandler>();
+            s.Add<BossBackendHandler>();
+            s.Add<CupManager>();
+            s.Add<EventManager>();
+            s.Add<BossManager>();
+            s.Add<AvatarManager>();
+            s.Add<Bellaria.IAP.Purchaser>();
+            s.Add<TopBarUI>();
+            foreach (RaceCentral.Enums.Popup type in System.Enum.GetValues(typeof(RaceCentral.Enums.Popup)))
+                s.Add<Popup>(type + "Popup", false).Type = type;
+            s.Add<StartMenu>();
+            s.AddAll<BaseMenu>(false);
+            s.AddAll<BaseMenuDialog>(false);
+            s.AddAll<BaseDialog>(false);
         }
     }
 }

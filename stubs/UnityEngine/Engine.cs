@@ -128,7 +128,19 @@ namespace UnityEngine
         }
 
         /// <summary>A blank asset (a prefab or placeholder): in no scene, found by no lookup, never updated; Instantiate clones it into the scene.</summary>
-        public static GameObject Asset(string name) { return new GameObject(name, true); }
+        public static GameObject Asset(string name) { return new GameObject(name, true) { blank = true }; }
+
+        /// <summary>A blank placeholder in the scene, for content that was not written: it answers any
+        /// GetComponent with a new component of the asked type, and any Find with a new blank child.</summary>
+        public static GameObject Blank(string name, Transform parent = null)
+        {
+            GameObject go = new GameObject(name) { blank = true };
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>Set by the host: fills the references of a script added to a blank placeholder.</summary>
+        public static Action<Component> BlankFiller;
 
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed).ToList(); }
 
@@ -432,7 +444,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer, blank = source.blank };
             if (source.transform is RectTransform rect) go.RectTransform().CopyLayout(rect);
             go.SetActive(source.activeSelf);
             map[source] = go;

@@ -10,6 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal string scene;
         internal bool isAsset;
+        internal bool blank;
         bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -77,7 +78,14 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             if (type == typeof(RectTransform)) return RectTransform();
-            return components.FirstOrDefault(c => Matches(c, type));
+            Component found = components.FirstOrDefault(c => Matches(c, type));
+            // A blank placeholder stands for content that was not written: it has every component it is asked for.
+            if (found == null && blank && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
+            {
+                found = AddComponent(type);
+                Engine.BlankFiller?.Invoke(found);
+            }
+            return found;
         }
 
         // The scenes are not loaded, so any object asked for its RectTransform is taken for a UI object: its Transform becomes one.

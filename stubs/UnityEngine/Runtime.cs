@@ -28,7 +28,7 @@ namespace UnityEngine
     {
         static void Write(LogType type, string message, string stackTrace)
         {
-            Console.WriteLine(type == LogType.Log ? message : type + ": " + message);
+            Console.WriteLine(type == LogType.Log ? message : type == LogType.Exception ? type + ": " + message + "\n" + stackTrace : type + ": " + message);
             Application.Raise(message, stackTrace, type);
         }
 

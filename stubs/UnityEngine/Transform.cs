@@ -65,6 +65,7 @@ namespace UnityEngine
             {
                 Transform next = null;
                 foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
+                if (next == null && t.gameObject.blank) next = Engine.Blank(part, t).transform;
                 if (next == null) return null;
                 t = next;
             }

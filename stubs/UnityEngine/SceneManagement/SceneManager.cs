@@ -17,7 +17,16 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) { sceneLoaded?.Invoke(scene, mode); }
+        // Each handler runs on its own: one that throws is logged, and the others still run.
+        internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try { handler(scene, mode); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
+        }
 
         // The scene loads at the end of the frame, as the engine loads it on the next one.
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }

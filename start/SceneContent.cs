@@ -1,0 +1,154 @@
+// The engine's part of loading a scene: the scene's objects, and the serializer's filling of their
+// references. Scenes are engine assets and are not written: a reference the scene would have set points at
+// the scene's object of that type; where the scene has none, the script it names is created (under the
+// object that refers to it, as a child), and anything else gets a blank object of its type.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+    public sealed class SceneContent
+    {
+        readonly List<Component> made = new List<Component>();
+
+        static readonly Assembly game = typeof(GameManager).Assembly;
+
+        /// <summary>A scene object named as the game finds it (by default its type's name), carrying the script.</summary>
+        public T Add<T>(string name = null, bool active = true, Transform parent = null) where T : Component
+        {
+            return (T)Add(typeof(T), name, active, parent);
+        }
+
+        public Component Add(Type type, string name = null, bool active = true, Transform parent = null)
+        {
+            GameObject go = new GameObject(name ?? type.Name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.SetActive(active);
+            Component c = go.AddComponent(type);
+            made.Add(c);
+            return c;
+        }
+
+        /// <summary>A prefab: an asset outside the scene carrying the script, cloned by Instantiate.</summary>
+        public GameObject Prefab<T>(string name = null) where T : Component
+        {
+            GameObject go = Engine.Asset(name ?? typeof(T).Name);
+            made.Add(go.AddComponent<T>());
+            return go;
+        }
+
+        /// <summary>Every concrete script of the game deriving from T, each on its own object.</summary>
+        public void AddAll<T>(bool active, Transform parent = null) where T : Component
+        {
+            foreach (Type t in game.GetTypes().Where(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition))
+                if (!made.Any(c => c.GetType() == t)) Add(t, null, active, parent);
+        }
+
+        /// <summary>Fills every serialized reference of the scene's scripts, the ones created on the way too.</summary>
+        public void Wire()
+        {
+            for (int i = 0; i < made.Count; i++) Fill(made[i], made[i], 0);
+        }
+
+        static bool Serialized(FieldInfo f)
+        {
+            return (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized;
+        }
+
+        void Fill(object target, Component owner, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Component).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f)) continue;
+                    object value = f.GetValue(target);
+                    if (value == null || (value is UnityEngine.Object o && !o)) f.SetValue(target, Blank(f.FieldType, f.Name, owner, depth));
+                    else if (value is IList list && list.Count == 0 && !f.FieldType.IsArray) AddSceneObjects(list, Element(f.FieldType));
+                }
+        }
+
+        static Type Element(Type type)
+        {
+            return type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : typeof(object);
+        }
+
+        void AddSceneObjects(IList list, Type element)
+        {
+            if (typeof(Component).IsAssignableFrom(element))
+                foreach (Component c in made.Where(c => element.IsInstanceOfType(c))) list.Add(c);
+        }
+
+        // A list of objects named for a script (Popups) holds the scene's objects carrying that script (Popup).
+        GameObject[] ObjectsNamedFor(string field)
+        {
+            string script = field.TrimEnd('s');
+            return made.Where(c => c.GetType().Name == script).Select(c => c.gameObject).ToArray();
+        }
+
+        object Blank(Type type, string name, Component owner, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type == typeof(GameObject)) return Child(name, owner).gameObject;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                Component inScene = made.FirstOrDefault(c => type.IsInstanceOfType(c));
+                if (inScene != null) return inScene;
+                if (type.IsAbstract) return null;
+                if (type.Assembly == game) return Add(type, null, !Hidden(type), owner.transform);
+                return Child(name, owner).gameObject.GetComponent(type);
+            }
+            if (type.IsArray)
+            {
+                Type element = type.GetElementType();
+                if (element == typeof(GameObject)) return ObjectsNamedFor(name);
+                List<Component> found = typeof(Component).IsAssignableFrom(element) ? made.Where(c => element.IsInstanceOfType(c)).ToList() : new List<Component>();
+                Array array = Array.CreateInstance(element, found.Count);
+                for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
+                return array;
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+                UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(type);
+                asset.name = name;
+                return asset;
+            }
+            if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            if (typeof(IList).IsAssignableFrom(type))
+            {
+                IList list = (IList)Activator.CreateInstance(type);
+                AddSceneObjects(list, Element(type));
+                return list;
+            }
+            if (!type.IsSerializable || depth > 3) return null;
+            object data = Activator.CreateInstance(type);
+            Fill(data, owner, depth + 1);
+            return data;
+        }
+
+        // Dialogs, panels and popups wait hidden until the code shows them.
+        static bool Hidden(Type type)
+        {
+            return type.Name.EndsWith("Dialog") || type.Name.EndsWith("Panel") || type.Name.EndsWith("Popup") || type.Name.EndsWith("Menu");
+        }
+
+        static Transform Child(string name, Component owner)
+        {
+            return Engine.Blank(name, owner.transform).transform;
+        }
+
+        /// <summary>Fills a script added later to a blank placeholder, from the scene's live objects.</summary>
+        public static void FillLater(Component added)
+        {
+            SceneContent s = new SceneContent();
+            s.made.AddRange(UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c != added));
+            int first = s.made.Count;
+            s.made.Add(added);
+            for (int i = first; i < s.made.Count; i++) s.Fill(s.made[i], s.made[i], 0);
+        }
+    }
+}
