@@ -17,6 +17,8 @@ namespace Start
 
         static readonly Assembly game = typeof(GameManager).Assembly;
 
+        const int ArtRow = 32;
+
         /// <summary>A scene object named as the game finds it (by default its type's name), carrying the script.</summary>
         public T Add<T>(string name = null, bool active = true, Transform parent = null) where T : Component
         {
@@ -105,6 +107,13 @@ namespace Start
             {
                 Type element = type.GetElementType();
                 if (element == typeof(GameObject)) return ObjectsNamedFor(name);
+                if (typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element))
+                {
+                    // Art looked up by index (avatars, icons per league): a row of blank placeholders.
+                    Array art = Array.CreateInstance(element, ArtRow);
+                    for (int i = 0; i < ArtRow; i++) art.SetValue(Blank(element, name + i, owner, depth), i);
+                    return art;
+                }
                 List<Component> found = typeof(Component).IsAssignableFrom(element) ? made.Where(c => element.IsInstanceOfType(c)).ToList() : new List<Component>();
                 Array array = Array.CreateInstance(element, found.Count);
                 for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);

@@ -43,11 +43,10 @@ namespace Start
 
         static void Menu(SceneContent s)
         {
-            s.Add<GameManager>("GameManager");
             s.Add<UIManager>();
             s.Add<UIDialogManager>();
             s.Add<PopupManager>();
-            s.Add<StartManager>();
+            s.Add<StartManager>().GameManagerPrefab = s.Prefab<GameManager>();
             s.Add<RaceCentralClient>();
             s.Add<RaceCentral.Azure.LoginManager>();
             s.Add<Bellaria.Azure.SignalR>();
@@ -64,7 +63,9 @@ namespace Start
             s.Add<EventManager>();
             s.Add<BossManager>();
             s.Add<AvatarManager>();
+            s.Add<OnlineTrackHandler>();
             s.Add<Bellaria.IAP.Purchaser>();
+            s.Add<Bellaria.GameServices.BellariaGameService>();
             s.Add<TopBarUI>();
             foreach (RaceCentral.Enums.Popup type in System.Enum.GetValues(typeof(RaceCentral.Enums.Popup)))
                 s.Add<Popup>(type + "Popup", false).Type = type;

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine and the game keep static state, so the tests run one at a time.
@@ -7,14 +9,26 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>A fresh install: its own empty PlayerPrefs folder.</summary>
-    public static class Fresh
+    /// <summary>
+    /// One run of the game for the whole test process, as a player's process runs it: a new install
+    /// (its own PlayerPrefs folder) whose player has done the tutorials, as most jobs begin after them,
+    /// started once from the SplashScene by the start.
+    /// </summary>
+    public static class Game
     {
-        public static void Install()
+        public static readonly List<string> Loaded = new List<string>();
+
+        public static void Started()
         {
+            if (Loaded.Count > 0) return;
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             Application.persistentDataPath = dir;
+            foreach (string key in new[] { "TUTORIAL_DONE", "TUTORIAL_TRACKEDITOR_DONE", "KEY_TUTORIAL_TOUR_PROGRESS_DONE", "KEY_TUTORIAL_GARAGE_DONE",
+                "KEY_TUTORIAL_MYTRACKS_DONE", "KEY_A_TUTORIAL_TOUR_DONE", "KEY_B_TUTORIAL_TOUR_DONE", "KEY_C_TUTORIAL_TOUR_DONE" })
+                PlayerPrefs.SetInt(key, 1);
+            SceneManager.sceneLoaded += (s, m) => Loaded.Add(s.name);
+            Start.Program.Boot();
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -9,16 +7,11 @@ namespace Tests
         [Fact]
         public void SplashLoadsInitThenMenuThroughTheGamesOwnCode()
         {
-            Fresh.Install();
-            List<string> loaded = new List<string>();
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> record = (s, m) => loaded.Add(s.name);
-            SceneManager.sceneLoaded += record;
-            try { Start.Program.Run(5f, false); }
-            finally { SceneManager.sceneLoaded -= record; }
+            Game.Started();
+            Online.Until(() => Game.Loaded.Contains("MenuScene"), 10, "the MenuScene");
 
-            Assert.Equal(new[] { "SplashScene", "InitScene", "MenuScene" }, loaded);
+            Assert.Equal(new[] { "SplashScene", "InitScene", "MenuScene" }, Game.Loaded.GetRange(0, 3));
             Assert.True(InitScene.Initialized);
-            Assert.Equal(RaceCentral.Enums.Scene.MenuScene, GameManager.CurrentScene);
         }
     }
 }

@@ -71,6 +71,7 @@ namespace RaceCentral.Azure
                     // OnPlayerLogin listeners run.
                     RaceCentralClient.Instance.Initialize(result.Data);
                     PlayerProgression.Init(result.Data);
+                    Bellaria.Azure.SignalR.Instance.Connect(MobileApp.CurrentServerAddress.TrimEnd('/'));
                     if (OnPlayerLogin != null)
                         OnPlayerLogin(result.Data);
                 }

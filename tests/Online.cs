@@ -1,0 +1,50 @@
+using System;
+using Bellaria;
+using Bellaria.Azure;
+using UnityEngine;
+
+namespace Tests
+{
+    /// <summary>
+    /// Behind the licence gate: the licence stand-in refuses, so the game never registers on its own. A
+    /// test hands the server's register reply to MobileApp's own OnRegisterCallback, which then logs in
+    /// through the game's code.
+    /// </summary>
+    public class GateOpener : MobileApp
+    {
+        public void Register()
+        {
+            AuthRequest request = new AuthRequest
+            {
+                UserId = Utilities.GenerateId(),
+                Password = Utilities.GenerateId(),
+                IsMobile = true,
+                ApiVersion = API_VERSION,
+                LoginVersion = LOGIN_VERSION,
+                Platform = Utilities.GetPlatform()
+            };
+            Post<AuthRequest, AuthRequest>("register/", request, OnRegisterCallback);
+        }
+    }
+
+    public static class Online
+    {
+        /// <summary>
+        /// The game's run, registered and logged in through the game's own code, with its mailbox loaded.
+        /// </summary>
+        public static void LoggedIn()
+        {
+            if (MobileApp.IsLoggedIn) return;
+            Game.Started();
+            Until(() => GameManager.CurrentScene == RaceCentral.Enums.Scene.MenuScene && MobileApp.IsMobileAppConnected, 20, "menu and server probe");
+            new GameObject("GateOpener").AddComponent<GateOpener>().Register();
+            Until(() => RaceCentralClient.CurrentPlayer != null && GameManager.instance.Mailbox != null, 30, "login and mailbox");
+        }
+
+        /// <summary>Runs frames until the condition holds, failing the test after the given seconds.</summary>
+        public static void Until(Func<bool> condition, float seconds, string what)
+        {
+            if (!Engine.Run(seconds, condition)) throw new Xunit.Sdk.XunitException("timed out waiting for " + what);
+        }
+    }
+}
