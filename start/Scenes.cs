@@ -23,9 +23,22 @@ namespace Start
                 case "MenuScene":
                     Menu(s);
                     break;
+                case "GameScene":
+                    Game(s);
+                    break;
+                case "TrackEditorScene":
+                    TrackEditor(s);
+                    break;
+                case "TrackTestScene":
+                    TrackTest(s);
+                    break;
             }
             s.Wire();
         }
+
+        static partial void Game(SceneContent s);
+        static partial void TrackEditor(SceneContent s);
+        static partial void TrackTest(SceneContent s);
 
         // Loaded once, additively: the managers that live on across scenes, and the tutorial prefab.
         static void Init(SceneContent s)

@@ -41,6 +41,16 @@ namespace Tests
             Until(() => RaceCentralClient.CurrentPlayer != null && GameManager.instance.Mailbox != null, 30, "login and mailbox");
         }
 
+        /// <summary>Logged in, in the MenuScene: loads it as the game does when a job left another scene.</summary>
+        public static void InMenu()
+        {
+            LoggedIn();
+            if (GameManager.CurrentScene == RaceCentral.Enums.Scene.MenuScene) return;
+            GameManager.LoadScene(RaceCentral.Enums.Scene.MenuScene);
+            Until(() => GameManager.CurrentScene == RaceCentral.Enums.Scene.MenuScene && UIManager.instance != null, 10, "the MenuScene");
+            Engine.Run(1);
+        }
+
         /// <summary>Runs frames until the condition holds, failing the test after the given seconds.</summary>
         public static void Until(Func<bool> condition, float seconds, string what)
         {
