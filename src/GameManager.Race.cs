@@ -44,7 +44,7 @@ public partial class GameManager
     /// <summary>
     /// The editor track being test driven and sent.
     /// </summary>
-    public static EditorMapData SendTrackValues;
+    public static EditorMapData SendTrackValues = new EditorMapData();
     public static Sprite CurrentTrackPreviewSpr;
 
     /// <summary>
@@ -107,7 +107,9 @@ public partial class GameManager
         }
     }
 
-    public Mailbox Mailbox { get; set; }
+    // The mailbox fetched in the menu is still read when a race scene returns to it.
+    static Mailbox mailbox;
+    public Mailbox Mailbox { get { return mailbox; } set { mailbox = value; } }
     public MyTracksNotification Timer { get; set; }
 
     public delegate void RaceFinishedHandler(Enums.GameModes mode);
@@ -125,6 +127,15 @@ public partial class GameManager
         IsRaceFinish = false;
     }
 
+    /// <summary>
+    /// A race scene builds its track from the Track arrays as it starts.
+    /// </summary>
+    void Start()
+    {
+        if (CurrentScene == Enums.Scene.GameScene || TestScene)
+            TrackManager.instance.setUpTrack();
+    }
+
     void Update()
     {
         if (IsRaceStart && !IsRaceFinish && !IsPaused)
@@ -134,6 +145,24 @@ public partial class GameManager
             if (entry != null)
                 entry.TotalRaceTime = lapTimes.Sum() + currentLapTime;
         }
+    }
+
+    /// <summary>
+    /// Going to the background schedules the my-tracks notice for when the income is full (Timer);
+    /// coming back clears every scheduled notice.
+    /// </summary>
+    void OnApplicationPause(bool paused)
+    {
+        if (!paused)
+        {
+            NotificationManager.Instance.CancelAllScheculedLocalNotifications();
+            return;
+        }
+        int seconds = Timer == null ? 0 : Timer.Seconds - (int)(DateTime.Now - Timer.SetTime).TotalSeconds;
+        if (seconds > 0)
+            NotificationManager.Instance.ScheculeLocalNotification((int)NotificationManager.NotificationType.TrackIncome,
+                Bellaria.Localization.BellariaLanguageManager.GetText("Notification.TrackIncomeTitle"),
+                Bellaria.Localization.BellariaLanguageManager.GetText("Notification.TrackIncomeDescription"), seconds);
     }
 
     static RaceHighScoreEntry PlayerEntry { get { return RaceHighScore.Find(x => x.Name == Nickname); } }
@@ -156,8 +185,8 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// Starts timing a lap with all checkpoints open again. The first call (at the start signal)
-    /// starts the race.
+    /// Starts timing a lap with all checkpoints open again, the player's next one the first. The
+    /// first call (at the start signal) starts the race.
     /// </summary>
     public void StartLap()
     {
@@ -167,6 +196,9 @@ public partial class GameManager
             RaceState = Enums.RaceState.Race;
         }
         currentLapTime = 0;
+        RaceHighScoreEntry entry = PlayerEntry;
+        if (entry != null)
+            entry.CurrentCheckpoint = 0;
         TrackManager.instance.setUpLap();
     }
 
@@ -234,6 +266,10 @@ public partial class GameManager
                 break;
             case Enums.GameModes.Boss:
                 dialog.CheckPlayerBossResults(total, BossManager.Instance.SelectedBoss.BossHighScore.Total);
+                break;
+            case Enums.GameModes.TrackSend:
+                // The test drive's time is the published track's target.
+                SendTrackValues.TotalTime = total;
                 break;
         }
 

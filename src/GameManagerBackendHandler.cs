@@ -452,6 +452,7 @@ public class GameManagerBackendHandler : MonoBehaviour
                 MapDatas = paramTourMaps
             };
         }
+        OnlineTrackHandler.OnlineTracksRatings = paramTourMaps.Select(x => (float)x.Score).ToList();
 
         if (OnlineTrackHandler.NumOfTracks > 0)
         {

@@ -776,6 +776,7 @@ public class UIManager : BaseUIManager
     {
         GameManager.PreviousWindow = GameManager.CurrentWindow;
         GameManager.CurrentWindow = Window.ChallengeMenu;
+        ToggleWindow<ChallengeMenu>();
     }
 
     public void SetMenuUserName()

@@ -35,6 +35,14 @@ namespace Start
             return c;
         }
 
+        /// <summary>One more script on an object of the scene, filled like the others.</summary>
+        public T On<T>(Component owner) where T : Component
+        {
+            T c = owner.gameObject.AddComponent<T>();
+            made.Add(c);
+            return c;
+        }
+
         /// <summary>A prefab: an asset outside the scene carrying the script, cloned by Instantiate.</summary>
         public GameObject Prefab<T>(string name = null) where T : Component
         {
@@ -69,7 +77,8 @@ namespace Start
                     if (!Serialized(f)) continue;
                     object value = f.GetValue(target);
                     if (value == null || (value is UnityEngine.Object o && !o)) f.SetValue(target, Blank(f.FieldType, f.Name, owner, depth));
-                    else if (value is IList list && list.Count == 0 && !f.FieldType.IsArray) AddSceneObjects(list, Element(f.FieldType));
+                    // A private list shown in the inspector only (UIDialogManager.LevelUpQueue) is the code's own, left empty.
+                    else if (value is IList list && list.Count == 0 && !f.FieldType.IsArray && f.IsPublic) AddSceneObjects(list, Element(f.FieldType));
                 }
         }
 
@@ -97,7 +106,8 @@ namespace Start
             if (type == typeof(GameObject)) return Child(name, owner).gameObject;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                Component inScene = made.FirstOrDefault(c => type.IsInstanceOfType(c));
+                // A manager or menu is the scene's one; an engine component only the one named for the field.
+                Component inScene = made.FirstOrDefault(c => type.IsInstanceOfType(c) && (type.Assembly == game || string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase)));
                 if (inScene != null) return inScene;
                 if (type.IsAbstract) return null;
                 if (type.Assembly == game) return Add(type, null, !Hidden(type), owner.transform);
@@ -107,11 +117,14 @@ namespace Start
             {
                 Type element = type.GetElementType();
                 if (element == typeof(GameObject)) return ObjectsNamedFor(name);
-                if (typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element))
+                // Engine widgets (pips) that the scene has none of named for the field: a row of blank placeholders.
+                bool widget = typeof(Component).IsAssignableFrom(element) && element.Assembly != game && !element.IsAbstract
+                    && !made.Any(c => element.IsInstanceOfType(c) && name.Contains(c.name.TrimEnd("0123456789".ToCharArray())));
+                if (typeof(UnityEngine.Object).IsAssignableFrom(element) && (!typeof(Component).IsAssignableFrom(element) || widget))
                 {
                     // Art looked up by index (avatars, icons per league): a row of blank placeholders.
                     Array art = Array.CreateInstance(element, ArtRow);
-                    for (int i = 0; i < ArtRow; i++) art.SetValue(Blank(element, name + i, owner, depth), i);
+                    for (int i = 0; i < ArtRow; i++) art.SetValue(widget ? Child(name + i, owner).gameObject.GetComponent(element) : Blank(element, name + i, owner, depth), i);
                     return art;
                 }
                 List<Component> found = typeof(Component).IsAssignableFrom(element) ? made.Where(c => element.IsInstanceOfType(c)).ToList() : new List<Component>();
@@ -145,16 +158,17 @@ namespace Start
             return type.Name.EndsWith("Dialog") || type.Name.EndsWith("Panel") || type.Name.EndsWith("Popup") || type.Name.EndsWith("Menu");
         }
 
+        // Under its own blank holder, as a widget sits in its container: code hiding x.transform.parent hides the holder.
         static Transform Child(string name, Component owner)
         {
-            return Engine.Blank(name, owner.transform).transform;
+            return Engine.Blank(name, Engine.Blank(name + "Holder", owner.transform).transform).transform;
         }
 
         /// <summary>Fills a script added later to a blank placeholder, from the scene's live objects.</summary>
         public static void FillLater(Component added)
         {
             SceneContent s = new SceneContent();
-            s.made.AddRange(UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c != added));
+            s.made.AddRange(UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c != added && c.GetType().Assembly == game));
             int first = s.made.Count;
             s.made.Add(added);
             for (int i = first; i < s.made.Count; i++) s.Fill(s.made[i], s.made[i], 0);

@@ -46,26 +46,32 @@ namespace Start
             s.Add<InitScene>().TutorialObject = s.Prefab<TutorialManager>();
             s.Add<AsyncHandler>();
             s.Add<MenuNavigationUIManager>();
-            s.Add<TransitionManager>();
+            s.On<CanvasGroup>(s.Add<TransitionManager>());
             s.Add<Bellaria.Localization.BellariaLanguageManager>();
             s.Add<Bellaria.AdsSystem.AdsSystem>();
             s.Add<Bellaria.Facebook.FacebookUtil>();
-            s.Add<Bellaria.Azure.MobileApp>();
+            // The hub connection made at login lives on with MobileApp, across scenes.
+            s.On<Bellaria.Azure.SignalR>(s.Add<Bellaria.Azure.MobileApp>());
             s.Add<BulletTime>();
         }
 
         static void Menu(SceneContent s)
         {
+            CarValues();
+            // StartManager first: its Start makes the GameManager that UIManager's Start uses on a return from a race.
+            GameObject gameManager = s.Prefab<GameManager>();
+            s.On<CarControl>(gameManager.GetComponent<GameManager>());
+            s.Add<StartManager>().GameManagerPrefab = gameManager;
             s.Add<UIManager>();
             s.Add<UIDialogManager>();
             s.Add<PopupManager>();
-            s.Add<StartManager>().GameManagerPrefab = s.Prefab<GameManager>();
             s.Add<RaceCentralClient>();
             s.Add<RaceCentral.Azure.LoginManager>();
-            s.Add<Bellaria.Azure.SignalR>();
             s.Add<ErrorManager>();
             s.Add<MenuSoundManager>();
-            s.Add<QuestManager>();
+            QuestManager quests = s.Add<QuestManager>();
+            quests.TutorialQuestItem = TutorialQuestItem();
+            quests.QuestItem = QuestItem();
             s.Add<GameManagerBackendHandler>();
             s.Add<UIManagerBackendHandler>();
             s.Add<CupBackendHandler>();
@@ -74,16 +80,32 @@ namespace Start
             s.Add<BossBackendHandler>();
             s.Add<CupManager>();
             s.Add<EventManager>();
-            s.Add<BossManager>();
+            s.Add<BossManager>().Bosses = Bosses();
             s.Add<AvatarManager>();
             s.Add<OnlineTrackHandler>();
             s.Add<Bellaria.IAP.Purchaser>();
             s.Add<Bellaria.GameServices.BellariaGameService>();
             s.Add<TopBarUI>();
+            s.Add<FacebookConnect>();
+            s.Add<CarSelectHandler>();
+            s.Add<TuningManager>();
+            s.Add<ProgressionHandler>();
+            s.Add<GaragePreviewHandler>();
+            s.Add<CarPreviewHandler>();
+            s.Add<AvatarSelector>();
             foreach (RaceCentral.Enums.Popup type in System.Enum.GetValues(typeof(RaceCentral.Enums.Popup)))
                 s.Add<Popup>(type + "Popup", false).Type = type;
             s.Add<StartMenu>();
+            // The career map's marker spots (CareerTourTab.AllMapMarkerPositions, BossMapMarkerPositions).
+            for (int i = 0; i < 8; i++) s.Add<RectTransform>("MapMarkerPosition" + i);
+            MyTracks(s);
+            s.On<CarStatBars>(s.Add<GarageMenu>(null, false));
             s.AddAll<BaseMenu>(false);
+            s.AddAll<BaseTab>(false);
+            foreach (RaceCentral.Enums.ShopBundles bundle in System.Enum.GetValues(typeof(RaceCentral.Enums.ShopBundles)))
+                s.Prefab<ShopBundleItem>(bundle + "Bundle").GetComponent<ShopBundleItem>().BundleType = bundle;
+            // The tour track's info dialog finds its border by name.
+            s.Add<UnityEngine.UI.Image>("TrackInfoPanel", true, s.Add<RaceInfoDialog>(null, false).transform);
             s.AddAll<BaseMenuDialog>(false);
             s.AddAll<BaseDialog>(false);
         }

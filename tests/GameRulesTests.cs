@@ -23,7 +23,6 @@ namespace Tests
 
         static GameManager NewGameManager()
         {
-            Engine.Reset();
             return new GameObject("GameManager").AddComponent<GameManager>();
         }
 
@@ -52,6 +51,7 @@ namespace Tests
             GameManager.lapTimes = new List<float> { 25f, 25f, 25f };
             gm.UpdateAndSetPlayerScore();
             Assert.Equal(new[] { 60f, 75f, 90f, 120f }, GameManager.HighScores.ConvertAll(x => x.Total));
+            Object.DestroyImmediate(gm.gameObject);
         }
 
         [Fact]
@@ -101,7 +101,7 @@ namespace Tests
             Assert.InRange(GameManager.lapTimes[1], 0.99f, 1.01f);
             Assert.InRange(player.TotalRaceTime, 3.99f, 4.01f);
             GameManager.CurrentGameMode = Enums.GameModes.MainMenus;
-            Engine.Reset();
+            foreach (GameObject made in new[] { gm.gameObject, track.gameObject, first, second }) Object.DestroyImmediate(made);
         }
     }
 }

@@ -29,6 +29,9 @@ namespace Tests
 
     public static class Online
     {
+        /// <summary>The new player's currencies, as the first login received them.</summary>
+        public static int CoinsAtLogin, TicketsAtLogin;
+
         /// <summary>
         /// The game's run, registered and logged in through the game's own code, with its mailbox loaded.
         /// </summary>
@@ -39,6 +42,8 @@ namespace Tests
             Until(() => GameManager.CurrentScene == RaceCentral.Enums.Scene.MenuScene && MobileApp.IsMobileAppConnected, 20, "menu and server probe");
             new GameObject("GateOpener").AddComponent<GateOpener>().Register();
             Until(() => RaceCentralClient.CurrentPlayer != null && GameManager.instance.Mailbox != null, 30, "login and mailbox");
+            CoinsAtLogin = RaceCentralClient.CurrentPlayer.Coins;
+            TicketsAtLogin = RaceCentralClient.CurrentPlayer.Tickets;
         }
 
         /// <summary>Logged in, in the MenuScene: loads it as the game does when a job left another scene.</summary>

@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Text;
 using Bellaria.Azure;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -13,15 +14,17 @@ namespace Tests
             Online.LoggedIn();
 
             Assert.True(MobileApp.IsLoggedIn);
-            Assert.Equal(global::Server.Catalogue.Config.StartCoins, RaceCentralClient.CurrentPlayer.Coins);
-            Assert.Equal(global::Server.Catalogue.Config.StartTickets, RaceCentralClient.CurrentPlayer.Tickets);
+            Assert.Equal(global::Server.Catalogue.Config.StartCoins, Online.CoinsAtLogin);
+            Assert.Equal(global::Server.Catalogue.Config.StartTickets, Online.TicketsAtLogin);
             Assert.False(string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("USER_ID")));
         }
 
         [Fact]
         public void AStatsChangeOnTheServerIsPushedOverTheHub()
         {
-            Online.LoggedIn();
+            Online.InMenu();
+            // The hub is joined at player login; a job that left the menu closed it, so log the player in again as the game does.
+            if (!SignalR.IsConnected) Object.FindObjectOfType<RaceCentral.Azure.LoginManager>().TryLoginPlayer();
             Online.Until(() => SignalR.IsConnected, 15, "hub connection");
             int coins = RaceCentralClient.CurrentPlayer.Coins;
 

@@ -43,14 +43,18 @@ namespace Server
             .Select((lp, i) => new LeagueRankCap { LeagueIndex = i, LeaguePointsNeeded = lp, LeagueRank = i == 0 ? 0 : i == 13 ? 5 : (i - 1) / 3 + 1, LeagueRankLevel = i == 0 || i == 13 ? 1 : (i - 1) % 3 + 1 }).ToList();
 
         public const float BaseTargetTime = 40f;
+        // A random tour has three tracks (as the tutorial tours) plus the count the client asks for (it draws 0..2).
+        public const int TourLength = 3;
         public static readonly float[] BossLeagueMultipliers = { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f };
         public static TimeSpan CupLength = TimeSpan.FromHours(24), EventLength = TimeSpan.FromHours(Config.EventLengthHours);
-        public const string CupName = "Daily Cup", EventName = "Weekend Event", EventCarCode = "C1";
+        public const string CupName = "Daily Cup", EventName = "Weekend Event", EventCarCode = "Street3";
         public static readonly List<string> CupMapIds = new List<string> { "tour-1", "tour-2", "tour-3" };
         public const string EventMapId = "tour-4";
         public static readonly int[] CupPoints = { 25, 18, 15, 12, 10, 8, 6, 4, 2, 1 };
         public const int CupSpecialPrize = 1, CupEntryFee = 1, CupSpecialEntryFee = 3, TeamMaxMembers = 20;
         public const int MyTrackCoinsPerHour = 20, MyTrackMaxCoins = 200, TargetTimeLeaguePoints = 5;
+        /// <summary>A new track is locked (raced by others, not editable) this long after its publish.</summary>
+        public static readonly TimeSpan MyTrackLockTime = TimeSpan.FromHours(1);
 
         /// <summary>Five tour maps: rectangular loops of different sizes on the 14×14 grid.</summary>
         public static IEnumerable<MapState> TourMaps()

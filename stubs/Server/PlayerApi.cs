@@ -80,7 +80,13 @@ namespace Server
             });
 
             app.Get("player/mytracks/public/", c => { var m = Store.Slot(c.Q("userId"), c.I("slot")); return new BaseMyTrack { MapData = m == null ? null : m.Map, Slot = c.I("slot") }; });
-            app.Get("player/mytracks/compact/", c => MyTrackOf(Store.Slot(c.Q("userId"), c.I("slot")), new MyTrack { Slot = c.I("slot") }));
+            app.Get("player/mytracks/compact/", c =>
+            {
+                // An empty slot has no track: the client then shows it empty and edits it offline.
+                var m = Store.Slot(c.Q("userId"), c.I("slot"));
+                c.Need(m != null, "No track in this slot");
+                return MyTrackOf(m, new MyTrack { Slot = c.I("slot") });
+            });
             app.Get("player/mytracks/full/", c =>
             {
                 MapState m;
@@ -132,8 +138,8 @@ namespace Server
                 var ev = mail.EventResults.FirstOrDefault(x => x.RewardData != null && x.RewardData.RewardId == q.FirstItem);
                 var reward = cup != null ? cup.RewardData : ev != null ? ev.RewardData : mail.MyTracksRewards.FirstOrDefault(x => x.RewardId == q.FirstItem);
                 c.Need(reward != null, "No such reward");
+                // The claim marks the reward taken; the client pays it out itself through updatestats.
                 mail.CupResults.Remove(cup); mail.EventResults.Remove(ev); mail.MyTracksRewards.Remove(reward);
-                Store.AddStats(c.Me, reward.Coins, reward.Tickets, reward.Experience, reward.LeaguePoints);
                 return reward.RewardId;
             });
 
@@ -156,7 +162,8 @@ namespace Server
             t.MapData = m.Map; t.Slot = m.Slot; t.CurrentLeagueRank = owner == null ? 0 : Store.LeagueCap(owner.P.LeaguePoints).LeagueRank;
             t.TargetTimeLeaguePoints = Catalogue.TargetTimeLeaguePoints; t.CoinsPerHour = Catalogue.MyTrackCoinsPerHour; t.MaxCoins = Catalogue.MyTrackMaxCoins;
             t.CurrentCoins = Store.CurrentCoins(m); t.LastClaimed = m.LastClaimed; t.RefreshTime = DateTime.UtcNow.AddHours(1);
-            t.RewardData = new RewardData { Coins = t.CurrentCoins };
+            var locked = m.Published + Catalogue.MyTrackLockTime - DateTime.UtcNow;
+            m.Map.LockTime = locked > TimeSpan.Zero ? locked : TimeSpan.Zero;
             return t;
         }
 

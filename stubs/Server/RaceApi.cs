@@ -22,7 +22,7 @@ namespace Server
                 if (old != null) old.Listed = false;
                 var m = d.MapData;
                 m.Id = Store.NewId(); m.TargetTime = d.Highscore.Total;
-                Store.Maps[m.Id] = new MapState { Map = m, CreatorId = c.MeId, Slot = d.Slot, Listed = true, LastClaimed = DateTime.UtcNow };
+                Store.Maps[m.Id] = new MapState { Map = m, CreatorId = c.MeId, Slot = d.Slot, Listed = true, LastClaimed = DateTime.UtcNow, Published = DateTime.UtcNow };
                 d.Highscore.MapId = m.Id; d.Highscore.Player = c.Me.P;
                 bool lap, total;
                 var s = Store.Post(d.Highscore, TargetTime, null, out lap, out total);
@@ -81,7 +81,7 @@ namespace Server
                 var pool = Store.Maps.Values.Where(m => m.Listed && m.CreatorId != me).OrderBy(x => rnd.Next()).ToList();
                 var fresh = pool.Where(m => !(c.B("excludePlayed") && Store.Best(me, m.Map.Id, Tour, null) != null))
                     .Where(m => !(c.B("excludeCleared") && Store.Best(me, m.Map.Id, Tour, null) != null && Store.Best(me, m.Map.Id, Tour, null).Tier == 0)).ToList();
-                return fresh.Concat(pool.Except(fresh)).Take(c.I("count")).Select(m => (TourMapPreview)Store.Preview(m, me, true)).ToList();
+                return fresh.Concat(pool.Except(fresh)).Take(Catalogue.TourLength + c.I("count")).Select(m => (TourMapPreview)Store.Preview(m, me, true)).ToList();
             });
 
             app.Get("tour/competitors/", c => Store.On(c.Q("mapId"), Tour).Concat(Store.On(c.Q("mapId"), TargetTime))

@@ -14,7 +14,7 @@ namespace Server
         public int NickChanges, Tours, Cups; public int[] TourTiers = new int[4], CupPlaces = new int[3];
         public Mailbox Mail = new Mailbox(); public HashSet<int> Bosses = new HashSet<int>();
     }
-    public class MapState { public MapData Map; public string CreatorId; public int Slot; public bool Listed; public int TourMapType; public DateTime LastClaimed; public HashSet<string> Votes = new HashSet<string>(); }
+    public class MapState { public MapData Map; public string CreatorId; public int Slot; public bool Listed; public int TourMapType; public DateTime LastClaimed, Published; public HashSet<string> Votes = new HashSet<string>(); }
     public class Score { public BaseHighscore H; public int Type; public string Pool; public GhostCarData Ghost; public int? Tier; }
     public class Pool { public string Id; public int CarClass; public List<string> Members = new List<string>(); }
     public class Contest { public string Id, Name; public int Number; public DateTime End; public List<string> MapIds; public List<Pool> Pools = new List<Pool>(); }

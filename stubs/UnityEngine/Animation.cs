@@ -31,6 +31,8 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
 
+    // Serialized by the engine: a curve field of a script is never null.
+    [System.Serializable]
     public class AnimationCurve
     {
         // The keys are scene data, not in the code: an unset curve evaluates to 0.

@@ -169,9 +169,9 @@ namespace UnityEngine
             if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, "OnEnable");
         }
 
-        static void BeginDefer() { deferDepth++; }
+        internal static void BeginDefer() { deferDepth++; }
 
-        static void EndDefer()
+        internal static void EndDefer()
         {
             if (--deferDepth > 0) return;
             List<GameObject> list = pendingAwake.ToList();

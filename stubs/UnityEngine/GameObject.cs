@@ -82,8 +82,10 @@ namespace UnityEngine
             // A blank placeholder stands for content that was not written: it has every component it is asked for.
             if (found == null && blank && !type.IsAbstract && typeof(Component).IsAssignableFrom(type))
             {
-                found = AddComponent(type);
-                Engine.BlankFiller?.Invoke(found);
+                // Its references are filled before Awake and OnEnable run, as a loaded object's are.
+                Engine.BeginDefer();
+                try { found = AddComponent(type); Engine.BlankFiller?.Invoke(found); }
+                finally { Engine.EndDefer(); }
             }
             return found;
         }
@@ -115,7 +117,14 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        // The object itself is looked at first, active or not (a mask just hidden still gives its button);
+        // a blank placeholder has what it is asked for.
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T found = GetComponents<T>().FirstOrDefault();
+            if (found == null) found = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return found == null && blank ? GetComponent<T>() : found;
+        }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 

@@ -185,8 +185,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
+        // A placeholder sprite (art not here) is a small blank image, as every sprite has a texture.
+        public Texture2D texture { get; private set; } = new Texture2D(16, 16);
+        public Rect rect { get; private set; } = new Rect(0, 0, 16, 16);
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
 

@@ -412,7 +412,7 @@ namespace RaceCentral.Trackeditor
         {
             if (!closingScene)
             {
-                GameObject block = GameObject.Find("Grid" + blockNum.ToString());
+                GameObject block = GameObject.Find("Grid/" + blockNum.ToString());
                 // A cell is placed on when it is empty or holds a different category; otherwise a
                 // click rotates the cell, or erases it in eraser mode.
                 if ((track[blockNum] == 18 && selectedBlock != -1 && !EraserMode) || (selectedBlock_type != track_block_type[blockNum] && selectedBlock != -1 && !EraserMode))

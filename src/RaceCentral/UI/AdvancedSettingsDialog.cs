@@ -3,7 +3,8 @@ using Bellaria.Localization;
 namespace RaceCentral.UI
 {
     /// <summary>
-    /// Advanced settings: backup and restore of the player's data and the language.
+    /// Advanced settings: backup and restore of the player's data, the language and the display
+    /// settings (dashboard, arrows, event ghosts), which UIManager saves.
     /// </summary>
     public class AdvancedSettingsDialog : BaseDialog
     {
@@ -20,6 +21,21 @@ namespace RaceCentral.UI
         public void OnLanguageSelected(string language)
         {
             BellariaLanguageManager.ChangeLanguage(language);
+        }
+
+        public void OnDashboardToggled(bool enabled)
+        {
+            UIManager.DashboardEnabled = enabled;
+        }
+
+        public void OnArrowsToggled(bool enabled)
+        {
+            UIManager.ArrowsEnabled = enabled;
+        }
+
+        public void OnEventGhostsToggled(bool enabled)
+        {
+            UIManager.EventGhostsEnabled = enabled;
         }
     }
 }

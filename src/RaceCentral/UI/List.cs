@@ -8,6 +8,7 @@ namespace RaceCentral.UI
     /// </summary>
     public class List : MonoBehaviour
     {
+        [global::System.NonSerialized]
         public List<MonoBehaviour> Items = new List<MonoBehaviour>();
 
         public void AddItem(MonoBehaviour item)

@@ -25,6 +25,7 @@ namespace RaceCentral.UI
         public void ToggleTracksTab()
         {
             ShowTab<MenuTracksTab>();
+            GetTab<MenuTracksTab>().Initialize(GameManager.UserId);
         }
 
         public void ToggleShopTab()

@@ -175,6 +175,8 @@ namespace RaceCentral.UI
 			{
 				PlayerPrefs.SetInt("KEY_C_TUTORIAL_TOUR_DONE", 1);
 			}
+			// Backs up from the last tutorial tour on (Backup waits for its flag).
+			BackupManager.Backup();
 			
             UIManager.instance.GetMenu<CareerMenu>().CloseTourFinishDialog();
             
