@@ -25,7 +25,7 @@ namespace Tests
             return own;
         }
 
-        static TrackEditorManager OpenEditor(int slot)
+        internal static TrackEditorManager OpenEditor(int slot)
         {
             Online.InMenu();
             MyTrackSlot own = OwnSlot(slot);
@@ -37,7 +37,7 @@ namespace Tests
         }
 
         // What the bar and the grid do: a tap on a bar piece selects it (a second tap turns it), a tap on a cell places it.
-        static void Place(TrackEditorManager editor, int cell, int block, int rotation)
+        internal static void Place(TrackEditorManager editor, int cell, int block, int rotation)
         {
             editor.rotateBlock(block);
             while (editor.trackBlocksValuesAsphalt[block].getRotate() != rotation) editor.rotateBlock(block);
@@ -73,7 +73,7 @@ namespace Tests
             Online.InMenu();
         }
 
-        static bool TestButton { get { return GameObject.Find("Test Track Button").GetComponent<Button>().interactable; } }
+        internal static bool TestButton { get { return GameObject.Find("Test Track Button").GetComponent<Button>().interactable; } }
 
         [Fact]
         public void PiecesArePlacedBoughtTurnedAndErasedOnlyAClosedLoopIsReadyAndLeavingSavesTheDraft()
@@ -144,41 +144,7 @@ namespace Tests
             RaceFromGarage(others.Id);
         }
 
-        [Fact]
-        public void AReadyTrackIsTestRacedThenPublishedToItsSlotAndTheFirstPublishIsPaid()
-        {
-            Online.InMenu();
-            // Past the start menu's "tap to continue", which readies the quest log that races and publishing count in.
-            if (QuestManager.ActiveQuestLog == null) UIManager.instance.ToggleGameStartingState();
-            TrackEditorManager editor = OpenEditor(0);
-            if (!TestButton)
-            {
-                editor.ResetTrack();
-                Build(editor, new[,] { { 45, 3, 1 }, { 46, 2, 0 }, { 47, 3, 0 }, { 61, 3, 3 }, { 60, 1, 0 }, { 59, 3, 2 } });
-            }
-            string blocks = string.Join(",", editor.track);
-            TrackEditorUIManager.instance.TestTrackButton(false);
-            Online.Until(() => GameManager.CurrentScene == Enums.Scene.MenuScene && UIManager.instance != null, 10, "the garage");
-            Engine.Run(1);
-            Assert.Equal(Enums.Window.GarageMenu, GameManager.CurrentWindow);
-            UIManager.instance.StartGame();
-            Online.Until(() => GameManager.CurrentScene == Enums.Scene.GameScene && TrackManager.instance != null && TrackManager.instance.CheckPoints.Count > 0, 20, "the test race's track");
-            Engine.Run(1);
-            InGameUIManager.instance.StartRace();
-            Online.Until(() => GameManager.IsRaceStart, 6, "the countdown");
-            while (!GameManager.IsRaceFinish) RaceTests.DriveLap();
-
-            int coins = PlayerProgression.Coins;
-            bool first = !PlayerProgression.LeagueTrackPublish;
-            InGameUIManager.instance.SetSendTrack();
-            Online.Until(() => global::Server.Store.Slot(GameManager.UserId, 0) != null && GameManager.CurrentScene == Enums.Scene.MenuScene, 15, "the published map and the menu");
-            Assert.Equal(blocks, global::Server.Store.Slot(GameManager.UserId, 0).Map.BlockCharacters);
-            Assert.Null(DataUtils.LoadEditorMapData(0));
-            Assert.True(PlayerProgression.LeagueTrackPublish);
-            if (first) Assert.Equal(coins + Constants.TrackPublishCoinReward[PlayerProgression.GetCurrentLeagueRank], PlayerProgression.Coins);
-        }
-
-        static void Build(TrackEditorManager editor, int[,] loop)
+        internal static void Build(TrackEditorManager editor, int[,] loop)
         {
             for (int i = 0; i < loop.GetLength(0); i++) Place(editor, loop[i, 0], loop[i, 1], loop[i, 2]);
         }
