@@ -14,6 +14,8 @@ namespace Start
     public sealed class SceneContent
     {
         readonly List<Component> made = new List<Component>();
+        // Scripts created for a field are that field's own (a dialog's two score lists are two lists).
+        readonly HashSet<Component> created = new HashSet<Component>();
 
         static readonly Assembly game = typeof(GameManager).Assembly;
 
@@ -107,10 +109,10 @@ namespace Start
             if (typeof(Component).IsAssignableFrom(type))
             {
                 // A manager or menu is the scene's one; an engine component only the one named for the field.
-                Component inScene = made.FirstOrDefault(c => type.IsInstanceOfType(c) && (type.Assembly == game || string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase)));
+                Component inScene = made.FirstOrDefault(c => type.IsInstanceOfType(c) && (type.Assembly == game || string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase)) && !created.Contains(c));
                 if (inScene != null) return inScene;
                 if (type.IsAbstract) return null;
-                if (type.Assembly == game) return Add(type, null, !Hidden(type), owner.transform);
+                if (type.Assembly == game) { Component c = Add(type, null, !Hidden(type), owner.transform); created.Add(c); return c; }
                 return Child(name, owner).gameObject.GetComponent(type);
             }
             if (type.IsArray)

@@ -92,6 +92,7 @@ namespace Start
             ui.HighscoreDialog = s.Add<HighscoreDialog>(null, false, ui.transform);
             ui.RaceOverDialog = ui.HighscoreDialog.gameObject;
             ui.HighscoreDialog.BossResultPanel = BossResult(s, ui.HighscoreDialog);
+            s.Add<RatePanel>(null, true, ui.HighscoreDialog.transform);
 
             s.Add<RaceCountdown>();
             s.Add<GameSoundManager>();

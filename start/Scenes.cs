@@ -95,7 +95,10 @@ namespace Start
             s.Add<AvatarSelector>();
             foreach (RaceCentral.Enums.Popup type in System.Enum.GetValues(typeof(RaceCentral.Enums.Popup)))
                 s.Add<Popup>(type + "Popup", false).Type = type;
-            s.Add<StartMenu>();
+            StartMenu start = s.Add<StartMenu>();
+            // Its label's text is the language data's, as the scene's static labels are.
+            start.TextTapToContinue = Engine.Blank("TextTapToContinue", start.transform).GetComponent<UnityEngine.UI.Text>();
+            s.On<SmartLocalization.Editor.LocalizedText>(start.TextTapToContinue).localizedKey = "StartScreen.TapToContinue";
             // The career map's marker spots (CareerTourTab.AllMapMarkerPositions, BossMapMarkerPositions).
             for (int i = 0; i < 8; i++) s.Add<RectTransform>("MapMarkerPosition" + i);
             MyTracks(s);

@@ -165,7 +165,7 @@ namespace Tests
         static void StoreRivals(string mapId, int scoreType, string pool)
         {
             lock (Store.Gate)
-                foreach (var (id, total) in new[] { ("rival-a", 30f), ("rival-b", 25f), ("rival-c", 35f) })
+                foreach (var (id, total) in new[] { ("rival-a", 30f), ("rival-b", 25f), ("rival-c", 35f), ("rival-d", 40f) })
                     Store.Scores.Add(new global::Server.Score { Type = scoreType, Pool = pool, H = new global::Server.BaseHighscore
                     {
                         Id = Store.NewId(), MapId = mapId, Total = total, BestLap = total / 3, CupPoolId = pool, EventPoolId = pool,
@@ -176,9 +176,8 @@ namespace Tests
         static string[] Rivals(List list) { return list.Items.Cast<LeaderboardItem>().Select(x => x.NameText.text).Where(n => n.StartsWith("Rival")).ToArray(); }
 
         /// <summary>
-        /// The race info leaderboards of a cup and an event track and a track's leaderboard rank the stored runs. The
-        /// rivals are the player's friends (as team members are), so the friends' list ranks them alike (the start gives
-        /// the info dialog's two lists one List object, so which of the two answers shows last is not fixed).
+        /// The race info leaderboards of a cup and an event track and a track's leaderboard rank the stored runs; the
+        /// friends' list of the race info dialog holds the player's friends only (rival d is none).
         /// </summary>
         [Fact]
         public void CupEventAndTrackLeaderboardsListTheStoredScoresInRankOrder()
@@ -199,13 +198,14 @@ namespace Tests
                 UIManager.instance.GetMenu<CareerMenu>().OpenRaceInfoDialog(map);
                 RaceInfoDialog info = UnityEngine.Object.FindObjectOfType<RaceInfoDialog>();
                 info.OnLeaderboardButtonClick();
-                Online.Until(() => Rivals(info.LeaderboardUI.GlobalScoreList).Length == 3, 10, mode + " leaderboard");
+                Online.Until(() => Rivals(info.LeaderboardUI.GlobalScoreList).Length == 4 && Rivals(info.LeaderboardUI.FriendScoreList).Length == 3, 10, mode + " leaderboard");
                 Engine.Run(0.5f);
                 LeaderboardItem[] all = info.LeaderboardUI.GlobalScoreList.Items.Cast<LeaderboardItem>().ToArray();
                 Func<LeaderboardItem, float> time = x => mode == Enums.GameModes.Event ? x.BestLap : x.Total;
                 Assert.Equal(Enumerable.Range(1, all.Length), all.Select(x => x.Position));
                 Assert.Equal(all.Select(time).OrderBy(t => t), all.Select(time));
-                Assert.Equal(new[] { "Rival b", "Rival a", "Rival c" }, Rivals(info.LeaderboardUI.GlobalScoreList));
+                Assert.Equal(new[] { "Rival b", "Rival a", "Rival c", "Rival d" }, Rivals(info.LeaderboardUI.GlobalScoreList));
+                Assert.Equal(new[] { "Rival b", "Rival a", "Rival c" }, Rivals(info.LeaderboardUI.FriendScoreList));
                 UIManager.instance.GetMenu<CareerMenu>().CloseRaceInfoDialog();
             }
 
@@ -213,32 +213,30 @@ namespace Tests
             GameManager.CurrentTrackId = "tour-5";
             UIDialogManager.instance.ToggleTrackLeaderboard("tour-5");
             TrackLeaderboardDialog board = UIDialogManager.instance.GetDialog<TrackLeaderboardDialog>();
-            Online.Until(() => Rivals(board.ScoreList).Length == 3, 10, "the track leaderboard");
-            Assert.Equal(new[] { "Rival b", "Rival a", "Rival c" }, Rivals(board.ScoreList));
+            Online.Until(() => Rivals(board.ScoreList).Length == 4, 10, "the track leaderboard");
+            Assert.Equal(new[] { "Rival b", "Rival a", "Rival c", "Rival d" }, Rivals(board.ScoreList));
             UIDialogManager.instance.CloseAllDialogs();
         }
 
         /// <summary>
-        /// The post-race rate button (RatePanel.RateTrack) votes through GameManagerBackendHandler.RateTrack for the
-        /// current track; the new rating replaces the tour track's one. A second vote of the same player counts once.
-        /// (The GameScene holds no RatePanel yet, so its handler's call is made here.)
+        /// After a tour race the highscore dialog's rate button (RatePanel) votes for the track: the server's new
+        /// rating replaces the tour track's one, and the button locks, so the player votes once.
         /// </summary>
         [Fact]
-        public void RatingATourTrackShowsItsNewRatingAndASecondVoteCountsOnce()
+        public void RatingATourTrackShowsItsNewRatingAndLocksTheButton()
         {
-            InMainMenu();
-            UIManager.instance.ToggleCareerMenu(Enums.GameModes.Tour);
-            Online.Until(() => PlayerProgression.ActiveTour != null && OnlineTrackHandler.NumOfTracks > 0, 20, "the tour set");
-            GameManager.CurrentGameMode = Enums.GameModes.Tour;
-            string track = GameManager.CurrentTrackId = OnlineTrackHandler.OnlineTracks[0].MapData.Id;
+            RaceTests.ToTourRace();
+            string track = GameManager.CurrentTrackId;
             int votes = Stored(() => Store.Maps[track].Votes.Count);
             Assert.Equal(votes, OnlineTrackHandler.instance.GetTrackRate(track));
+            for (int lap = 0; lap < GameManager.LapsInRace; lap++)
+                RaceTests.DriveLap();
+            Online.Until(() => UnityEngine.Object.FindObjectOfType<RatePanel>() != null, 10, "the highscore dialog");
 
-            GameManagerBackendHandler.instance.RateTrack(GameManager.CurrentTrackId);
+            RatePanel rate = UnityEngine.Object.FindObjectOfType<RatePanel>();
+            rate.RateTrack();
             Online.Until(() => OnlineTrackHandler.instance.GetTrackRate(track) == votes + 1, 10, "the new rating");
-            GameManagerBackendHandler.instance.RateTrack(GameManager.CurrentTrackId);
-            Engine.Run(1);
-            Assert.Equal(votes + 1, OnlineTrackHandler.instance.GetTrackRate(track));
+            Assert.False(rate.VoteIndicator.GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.Equal(votes + 1, Stored(() => Store.Maps[track].Votes.Count));
         }
     }

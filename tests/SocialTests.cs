@@ -179,10 +179,12 @@ namespace Tests
             }
         }
 
+        static string TapToContinue() { return UIManager.instance.GetMenu<StartMenu>().TextTapToContinue.text; }
+
         static FMOD.Studio.PLAYBACK_STATE Music() { FMOD.Studio.PLAYBACK_STATE state; SoundManager.currentMusic.getPlaybackState(out state); return state; }
 
         [Fact]
-        public void SoundMusicAndDisplaySettingsAreSavedAndApplied()
+        public void SoundMusicDisplayAndLanguageSettingsAreSavedAndApplied()
         {
             InMainMenu();
             SettingsTab settings = Tab<SettingsTab>();
@@ -204,9 +206,11 @@ namespace Tests
                 advanced.OnArrowsToggled(false);
                 Assert.Equal("FALSE", PlayerPrefs.GetString(UIManager.DASHBOARD_ENABLED));
                 Assert.Equal("FALSE", PlayerPrefs.GetString(UIManager.ARROWS_ENABLED));
-                advanced.OnLanguageSelected("en");
-                Assert.Equal("en", PlayerPrefs.GetString("LANGUAGE"));
-                Assert.Equal("Members", Bellaria.Localization.BellariaLanguageManager.GetText("Common.Members"));
+                Assert.Equal("Tap to continue", TapToContinue());
+                advanced.OnLanguageSelected("fi");
+                Assert.Equal("fi", PlayerPrefs.GetString("LANGUAGE"));
+                Assert.Equal("Jäsenet", Bellaria.Localization.BellariaLanguageManager.GetText("Common.Members"));
+                Assert.Equal("Napauta jatkaaksesi", TapToContinue());
                 UIDialogManager.instance.CloseAllDialogs();
 
                 // The menu loaded anew reads them back: no music, no dashboard.
@@ -215,9 +219,11 @@ namespace Tests
                 Engine.Run(0.5f);
                 Assert.False(SoundManager.SFXEnabled || SoundManager.MusicEnabled || UIManager.DashboardEnabled || UIManager.ArrowsEnabled);
                 Assert.NotEqual(FMOD.Studio.PLAYBACK_STATE.PLAYING, Music());
+                Assert.Equal("Napauta jatkaaksesi", TapToContinue());
             }
             finally
             {
+                Bellaria.Localization.BellariaLanguageManager.ChangeLanguage("en");
                 foreach (string key in new[] { "SFX_ENABLED", "MUSIC_ENABLED", UIManager.DASHBOARD_ENABLED, UIManager.ARROWS_ENABLED }) PlayerPrefs.SetString(key, "TRUE");
                 SoundManager.SFXEnabled = SoundManager.MusicEnabled = UIManager.DashboardEnabled = UIManager.ArrowsEnabled = true;
             }
@@ -233,6 +239,17 @@ namespace Tests
             Application.persistentDataPath = dir;
         }
 
+        /// <summary>The tour finish dialog's button ends the tour (posted after the transition) and backs the player's data up.</summary>
+        static void FinishTour()
+        {
+            UIManager.instance.ToggleCareerMenu(GameModes.Tour);
+            Online.Until(() => PlayerProgression.ActiveTour != null, 20, "the tour set");
+            var tour = PlayerProgression.ActiveTour;
+            UIManager.instance.GetMenu<CareerMenu>().OpenTourFinishDialog();
+            UnityEngine.Object.FindObjectOfType<TourFinishDialog>().OnFinishTourButtonClicked();
+            Online.Until(() => PlayerProgression.ActiveTour != tour, 10, "the finished tour posted");
+        }
+
         [Fact]
         public void BackupIsRestoredOnAnotherInstallOrDeletedWhenDeclined()
         {
@@ -243,14 +260,12 @@ namespace Tests
             Online.Until(() => FacebookUtil.Connected && RaceCentralClient.CurrentPlayer.FacebookId != null, 5, "the Facebook connection");
             SettingsTab settings = Tab<SettingsTab>();
             settings.gameObject.SetActive(true);
-            settings.btnAdvancedClick();
-            AdvancedSettingsDialog advanced = UIDialogManager.instance.GetDialog<AdvancedSettingsDialog>();
             string[] cars = PlayerProgression.PurchasedCars.Select(c => c.Code).OrderBy(c => c).ToArray();
             int blocks = PlayerProgression.TrackeditorBlocks.Count, slots = PlayerProgression.TrackSlots.Count, bosses = PlayerProgression.BeatedBosses.Count;
             Assert.NotEmpty(cars);
             try
             {
-                advanced.OnBackupButtonClicked();
+                FinishTour();
                 Online.Until(() => Backups() == 1, 5, "the backup");
 
                 // Another install declines the restore: the backup is deleted.
@@ -263,7 +278,7 @@ namespace Tests
 
                 // Backed up again; a third install accepts: its PlayerPrefs hold the backed-up data and account.
                 Application.persistentDataPath = install;
-                advanced.OnBackupButtonClicked();
+                FinishTour();
                 Online.Until(() => Backups() == 1, 5, "the second backup");
                 FreshInstall();
                 settings.OnRestoreButtonClicked();
