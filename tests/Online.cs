@@ -1,32 +1,10 @@
 using System;
-using Bellaria;
+using System.Reflection;
 using Bellaria.Azure;
 using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>
-    /// Behind the licence gate: the licence stand-in refuses, so the game never registers on its own. A
-    /// test hands the server's register reply to MobileApp's own OnRegisterCallback, which then logs in
-    /// through the game's code.
-    /// </summary>
-    public class GateOpener : MobileApp
-    {
-        public void Register()
-        {
-            AuthRequest request = new AuthRequest
-            {
-                UserId = Utilities.GenerateId(),
-                Password = Utilities.GenerateId(),
-                IsMobile = true,
-                ApiVersion = API_VERSION,
-                LoginVersion = LOGIN_VERSION,
-                Platform = Utilities.GetPlatform()
-            };
-            Post<AuthRequest, AuthRequest>("register/", request, OnRegisterCallback);
-        }
-    }
-
     public static class Online
     {
         /// <summary>The new player's currencies, as the first login received them.</summary>
@@ -40,7 +18,9 @@ namespace Tests
             if (MobileApp.IsLoggedIn) return;
             Game.Started();
             Until(() => GameManager.CurrentScene == RaceCentral.Enums.Scene.MenuScene && MobileApp.IsMobileAppConnected, 20, "menu and server probe");
-            new GameObject("GateOpener").AddComponent<GateOpener>().Register();
+            // Behind the licence gate: the licence stand-in refuses, so the game never registers on its own; the
+            // test calls MobileApp's own Register, whose reply logs in through the game's code.
+            typeof(MobileApp).GetMethod("Register", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(MobileApp.Instance, new object[] { null });
             Until(() => RaceCentralClient.CurrentPlayer != null && GameManager.instance.Mailbox != null, 30, "login and mailbox");
             CoinsAtLogin = RaceCentralClient.CurrentPlayer.Coins;
             TicketsAtLogin = RaceCentralClient.CurrentPlayer.Tickets;
