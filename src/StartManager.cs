@@ -134,6 +134,8 @@ public class StartManager : MonoBehaviour
         if (RaceCentralClient.IsConnected)
         {
             InitData();
+            // The hub that a reset closed is joined again.
+            Bellaria.Azure.SignalR.Instance.Connect(Bellaria.Azure.MobileApp.CurrentServerAddress.TrimEnd('/'));
         }
         else
         {

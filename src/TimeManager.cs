@@ -3,7 +3,7 @@ using Bellaria.Azure;
 
 /// <summary>
 /// Asks the server for the current time (the SignalR clock) and passes the answer on to
-/// OnTimeQueryDone. Without a server connection there is no answer.
+/// OnTimeQueryDone. The clock is asked again whenever the hub joins, so a query made before is answered then.
 /// </summary>
 public class TimeManager
 {
@@ -20,6 +20,7 @@ public class TimeManager
             {
                 _instance = new TimeManager();
                 SignalR.OnClockUpdated += ClockUpdated;
+                SignalR.OnConnectionStateChanged += state => { if (state == BestHTTP.SignalR.ConnectionStates.Connected) _instance.InvokeQueryTimeFromNet(); };
             }
             return _instance;
         }

@@ -28,7 +28,6 @@ namespace Start
             s.Add<ProgressionHandler>();
             s.Add<LevelUpDialog>(null, false);
             s.Add<AvatarManager>();
-            s.Add<Bellaria.GameServices.BellariaGameService>();
             // A beaten boss is posted from the race, and the mode it unlocks queued as a dialog.
             s.Add<BossBackendHandler>();
             s.Add<ContentUnlockedDialog>(null, false);

@@ -50,8 +50,8 @@ namespace Start
             s.Add<Bellaria.Localization.BellariaLanguageManager>();
             s.Add<Bellaria.AdsSystem.AdsSystem>();
             s.Add<Bellaria.Facebook.FacebookUtil>();
-            // The hub connection made at login lives on with MobileApp, across scenes.
-            s.On<Bellaria.Azure.SignalR>(s.Add<Bellaria.Azure.MobileApp>());
+            // The hub connection made at login and the Google Play sign-in live on with MobileApp, across scenes.
+            s.On<Bellaria.GameServices.BellariaGameService>(s.On<Bellaria.Azure.SignalR>(s.Add<Bellaria.Azure.MobileApp>()));
             s.Add<BulletTime>();
         }
 
@@ -84,7 +84,6 @@ namespace Start
             s.Add<AvatarManager>();
             s.Add<OnlineTrackHandler>();
             s.Add<Bellaria.IAP.Purchaser>();
-            s.Add<Bellaria.GameServices.BellariaGameService>();
             s.Add<TopBarUI>();
             s.Add<FacebookConnect>();
             s.Add<CarSelectHandler>();

@@ -21,7 +21,8 @@ namespace Tests
         public static void Started()
         {
             if (Loaded.Count > 0) return;
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+            // GAME_INSTALL names an install that a run before this one left (a second launch).
+            string dir = System.Environment.GetEnvironmentVariable("GAME_INSTALL") ?? Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             Application.persistentDataPath = dir;
             foreach (string key in new[] { "TUTORIAL_DONE", "TUTORIAL_TRACKEDITOR_DONE", "KEY_TUTORIAL_TOUR_PROGRESS_DONE", "KEY_TUTORIAL_GARAGE_DONE",

@@ -47,10 +47,14 @@ namespace Tests
                 Assert.Contains(BellariaGameService.ACHIEVEMENT_CLASS_C, GooglePlayManager.Instance.UnlockedAchievements);
                 Assert.Equal(PlayerProgression.LeaguePoints, GooglePlayManager.Instance.SubmittedScores[BellariaGameService.LEADERBOARD_LEAGUE_POINT_RANKING]);
                 Assert.Equal(1, PlayerPrefs.GetInt("ConnectedToServices"));
+
+                // The run's one service is still signed in in the race (boss achievements).
+                RaceTests.ToTourRace();
+                Assert.True(BellariaGameService.Instance.Authenticated);
             }
             finally
             {
-                if (BellariaGameService.Instance.Authenticated) settings.OnGoogleServiceButtonPressed();
+                BellariaGameService.Instance.DisconnectFromService();
                 GooglePlayConnection.TestPlayerId = null;
             }
         }
@@ -161,7 +165,12 @@ namespace Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(CupManager.SelectedCup);
 
-            HubOpen();
+            // The menu joins the hub again: the server's pushes reach the game.
+            bool cupEnded = false;
+            SignalR.CupEnded onCup = () => cupEnded = true;
+            SignalR.OnCupEnded += onCup;
+            Online.Until(() => { lock (Store.Gate) global::Server.PlayerHub.Push(RaceCentralClient.CurrentPlayer.Id, "cupEnded", new global::Server.Result<string>(Store.Cup.Id)); return cupEnded; }, 15, "a push after the reset");
+            SignalR.OnCupEnded -= onCup;
         }
 
         [Fact]
