@@ -140,6 +140,7 @@ public class BossManager : MonoBehaviour
     private void SetUpBossRace()
     {
         GameManager.CurrentTrackId = SelectedBoss.BossMap.Id;
+        GameManager.LapsInRace = SelectedBoss.BossMap.Laps;
         string[] blocks = Utilities.GetListFromCommaSeparated(SelectedBoss.BossMap.BlockCharacters);
         string[] rotations = Utilities.GetListFromCommaSeparated(SelectedBoss.BossMap.RotationCharacters);
         string[] types = Utilities.GetListFromCommaSeparated(SelectedBoss.BossMap.TypeCharacters);

@@ -1,4 +1,5 @@
 using System.Collections;
+using Bellaria.GhostSystem;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +13,15 @@ public class BossStartPanel : MonoBehaviour
     public Text BossLineText;
     public Animator Animator;
     public float IntroductionTime = 3f;
+
+    /// <summary>
+    /// The boss (or the tutorial track) races as the ghost of its recorded run.
+    /// </summary>
+    void OnEnable()
+    {
+        if (BossManager.Instance.SelectedBoss.BossGhost != null)
+            GhostManager.Instance.AddGhost(BossManager.Instance.SelectedBoss.BossGhost);
+    }
 
     public void StartBossIntroduction()
     {

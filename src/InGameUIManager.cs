@@ -593,7 +593,8 @@ public class InGameUIManager : MonoBehaviour
     public void ShowAd()
     {
         // Show a specific ad to the player
-        FindObjectOfType<Bellaria.AdsSystem.AdsSystem>().ShowRewardedAdByPlacement(Bellaria.AdsSystem.AdsSystem.AdPlacement.RaceDouble);
+        FindObjectOfType<Bellaria.AdsSystem.AdsSystem>().ShowRewardedAdByPlacement(Bellaria.AdsSystem.AdsSystem.AdPlacement.RaceDouble,
+            TimeAttackResultUI.TierCoins((int)HighscoreDialog.CurrentRewardTier));
     }
     public void ShowAdByPlacement(Bellaria.AdsSystem.AdsSystem.AdPlacement placement)
     {

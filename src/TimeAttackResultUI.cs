@@ -51,10 +51,18 @@ public class TimeAttackResultUI : MonoBehaviour
         }
 
         TierImage.sprite = TierSprites[index];
-        CoinsText.text = "+" + (int)(RaceCentralClient.Config.TourRewardCoins[index] * PlayerProgression.MultiplierData.CoinMultipliersCombined);
+        CoinsText.text = "+" + TierCoins(index);
         ExperienceText.text = "+" + RaceCentralClient.Config.TourRewardExperiences[index];
         LeaguePointsText.text = "+" + RaceCentralClient.Config.TourRewardLeaguePoints[index];
         LevelUpIndicator.SetActive(PlayerProgression.CurrentUserLevel > _oldLevel);
+    }
+
+    /// <summary>
+    /// The coins a tour race pays for the tier: the config's reward times the coin multipliers.
+    /// </summary>
+    public static int TierCoins(int tier)
+    {
+        return (int)(RaceCentralClient.Config.TourRewardCoins[tier] * PlayerProgression.MultiplierData.CoinMultipliersCombined);
     }
 
     public void SetNoRewardsFinishValues()

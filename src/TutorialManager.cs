@@ -1559,6 +1559,7 @@ public class TutorialManager : MonoBehaviour
     public void StartTutorialTrackLevel(RaceCentral.Azure.Models.MapData paramData)
     {
         GameManager.CurrentTrackId = paramData.Id;
+        GameManager.LapsInRace = paramData.Laps;
         string[] tempText = paramData.BlockCharacters.Split(',');
 
         for (int i = 0; i < GameManager.Track.Length; i++)

@@ -574,6 +574,7 @@ public class UIManager : BaseUIManager
         else if (GameManager.CurrentGameMode == GameModes.TrackSend)
         {
             print("Tracksend!");
+            GameManager.LapsInRace = GameManager.SendTrackValues.GetTrackLaps;
 
             GameManager.PreviousWindow = GameManager.CurrentWindow;
             GameManager.CurrentWindow = Window.InGame;
@@ -616,6 +617,7 @@ public class UIManager : BaseUIManager
             if (CupManager.instance.GetCupID(i) == GameManager.CurrentTrackId)
             {
                 CupManager.instance.setCurrentRace(i);
+                GameManager.LapsInRace = CupManager.instance.GetTrackLapsWithId(GameManager.CurrentTrackId);
 
                 string[] blockType = CupManager.instance.GetCupTrackBlocks(i).Split(new char[] { ',' });
                 string[] blockRotates = CupManager.instance.GetCupTrackRotations(i).Split(new char[] { ',' });
@@ -653,6 +655,7 @@ public class UIManager : BaseUIManager
             PlayerProgression.UpdateStats(new StatsTransaction(0, -paramPrice, 0, 0), StatsChangeType.UsedCurrency, Item.Retry);
         }
 
+        GameManager.LapsInRace = OnlineTrackHandler.instance.GetTrackLapsWithId(OnlineTrackHandler.OnlineTracks[paramTrackIndex].MapData.Id);
         string[] blockType = OnlineTrackHandler.OnlineTracks[paramTrackIndex].MapData.BlockCharacters.Split(new char[] { ',' });
         string[] blockRotates = OnlineTrackHandler.OnlineTracks[paramTrackIndex].MapData.RotationCharacters.Split(new char[] { ',' });
         string[] blockTypes = OnlineTrackHandler.OnlineTracks[paramTrackIndex].MapData.TypeCharacters.Split(new char[] { ',' });

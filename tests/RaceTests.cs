@@ -10,16 +10,17 @@ namespace Tests
     {
         /// <summary>
         /// From the career tab to the GameScene on the first track of the server's tour set; the tap to start
-        /// begins the countdown, at whose end the race runs.
+        /// begins the countdown, at whose end the race runs. A new tour set is drawn first when asked.
         /// </summary>
-        public static void ToTourRace()
+        public static void ToTourRace(bool newTour = false)
         {
             Online.InMenu();
             UIManager.instance.ToggleGameStartingState();
             UIManager.instance.ToggleCareerMenu(Enums.GameModes.Tour);
             Online.Until(() => PlayerProgression.ActiveTour != null, 20, "the tour set");
+            ActiveTourData old = newTour ? PlayerProgression.ActiveTour : null;
             // A tour set holds Enums.TOUR_TRACK_COUNT (0 to 2) tracks: an empty one is drawn again as the tour tab does.
-            while (OnlineTrackHandler.NumOfTracks == 0)
+            while (OnlineTrackHandler.NumOfTracks == 0 || PlayerProgression.ActiveTour == old)
             {
                 Object.FindObjectOfType<CareerTourTab>().GetTracks();
                 Engine.Run(0.5f);
@@ -51,7 +52,9 @@ namespace Tests
         [Fact]
         public void TourRaceIsTimedLapByLapAndItsScoreSaved()
         {
-            ToTourRace();
+            // The server's tracks are two-lap ones now: the race runs the laps of the tour track it is on.
+            lock (Server.Store.Gate) foreach (Server.MapState m in Server.Store.Maps.Values) m.Map.Laps = 2;
+            ToTourRace(true);
             Vector3 grid = GameObject.Find("Car1").transform.position;
             Engine.Run(0.5f);
             Assert.NotEqual(grid, GameObject.Find("Car1").transform.position);
@@ -59,14 +62,16 @@ namespace Tests
             // The finish line before every checkpoint is driven counts no lap.
             GameObject.Find("Car1").SendMessage("OnTriggerEnter2D", GameObject.Find("Finishline").GetComponent<Collider2D>());
             Assert.Empty(GameManager.lapTimes);
-            for (int lap = 0; lap < GameManager.LapsInRace; lap++)
-                DriveLap();
+            DriveLap();
+            Assert.False(GameManager.IsRaceFinish);
+            DriveLap();
             Assert.True(GameManager.IsRaceFinish);
-            Assert.Equal(GameManager.LapsInRace, GameManager.lapTimes.Count);
+            Assert.Equal(2, GameManager.lapTimes.Count);
 
             string me = GameManager.UserId;
             float total = GameManager.lapTimes.Sum();
-            Online.Until(() => { lock (Server.Store.Gate) return Server.Store.Scores.Any(x => x.H.Player.Id == me && x.H.MapId == GameManager.CurrentTrackId); }, 10, "the tour score on the server");
+            int coins = Server.Store.PlayerOf(me).P.Coins, paid = 0;
+            Online.Until(() => { lock (Server.Store.Gate) paid = Server.Store.PlayerOf(me).P.Coins - coins; return Server.Store.Scores.Any(x => x.H.Player.Id == me && x.H.MapId == GameManager.CurrentTrackId); }, 10, "the tour score on the server");
             Server.Score saved;
             lock (Server.Store.Gate) saved = Server.Store.Scores.Last(x => x.H.Player.Id == me);
             Assert.Equal(total, saved.H.Total, 3);
@@ -74,6 +79,13 @@ namespace Tests
             // A tour race is scored as no improvement on the result panel; the tier is the server's.
             Assert.Equal("0", InGameUIManager.instance.HighscoreDialog.TimeAttackRewardPanel.GetComponent<TimeAttackResultUI>().CoinsText.text);
             Assert.Equal(saved.Tier, (int?)InGameUIManager.instance.HighscoreDialog.CurrentRewardTier);
+
+            // The race-double ad pays the race's coins again, times the ad multiplier.
+            Assert.True(paid > 0);
+            Engine.Run(2);
+            coins = Server.Store.PlayerOf(me).P.Coins;
+            InGameUIManager.instance.ShowAd();
+            Online.Until(() => Server.Store.PlayerOf(me).P.Coins == coins + (int)(paid * PlayerProgression.MultiplierData.AdMultiplier), 10, "the ad's coins");
         }
 
         [Fact]
@@ -85,8 +97,7 @@ namespace Tests
             string me = GameManager.UserId, map = GameManager.CurrentTrackId;
             Server.Score own = null;
             Online.Until(() => { lock (Server.Store.Gate) own = Server.Store.Scores.LastOrDefault(x => x.H.Player.Id == me && x.H.MapId == map && x.Ghost != null); return own != null; }, 10, "the ghost upload");
-            Bellaria.Core.DataPoint[] run = Newtonsoft.Json.JsonConvert.DeserializeObject<Bellaria.Core.DataPoint[]>(own.Ghost.Data,
-                new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver { IgnoreSerializableAttribute = false } });
+            Bellaria.Core.DataPoint[] run = Recording(own.Ghost.Data);
             Assert.True(run.Length > 10);
 
             // Another player's run on this track, with that recording, is the next race's competitor.
@@ -101,7 +112,19 @@ namespace Tests
             InGameUIManager.instance.StartRace();
             Online.Until(() => GameManager.IsRaceStart, 6, "the countdown");
             Engine.Run(1.5f);
-            // The ghost drives the recorded path: it is between two of its samples, past the first.
+            OnRecording(ghost, run);
+        }
+
+        /// <summary>A ghost's recording as GhostManager reads it.</summary>
+        internal static Bellaria.Core.DataPoint[] Recording(string data)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<Bellaria.Core.DataPoint[]>(data,
+                new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver { IgnoreSerializableAttribute = false } });
+        }
+
+        /// <summary>The ghost drives the recorded path: it is between two of its samples, past the first.</summary>
+        internal static void OnRecording(Transform ghost, Bellaria.Core.DataPoint[] run)
+        {
             Assert.NotEqual(run[0].Position.Vector3, ghost.position);
             Assert.Contains(Enumerable.Range(0, run.Length - 1), i =>
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using Bellaria.Azure;
@@ -36,6 +37,26 @@ namespace Tests
             }
 
             Online.Until(() => RaceCentralClient.CurrentPlayer.Coins == coins + 250, 10, "the updatePlayer push");
+        }
+
+        /// <summary>
+        /// Each catalogue map, raced as a track of one's own, is a closed loop that the game's trackChecker accepts: its
+        /// checkpoints are its road pieces after the start line, not every tile of the scene.
+        /// </summary>
+        [Fact]
+        public void EveryCatalogueMapIsALoopThatTheGamesTrackCheckerAccepts()
+        {
+            foreach (global::Server.MapState m in global::Server.Catalogue.TourMaps().Concat(global::Server.Catalogue.BossMaps()))
+            {
+                Online.InMenu();
+                RaceCentral.Azure.Models.MapData map = null;
+                RaceCentralClient.TourApi.GetBoss(m.Map.Id, r => map = r.Data.FirstItem);
+                Online.Until(() => map != null, 10, m.Map.Id);
+                UIManager.instance.StartMyTrack(map, 0);
+                UIManager.instance.StartGame();
+                Online.Until(() => GameManager.CurrentScene == RaceCentral.Enums.Scene.GameScene && TrackManager.instance != null && TrackManager.instance.CheckPoints.Count > 0, 20, m.Map.Id + "'s race");
+                Assert.Equal(map.BlockCharacters.Split(',').Count(b => b != "18") - 1, TrackManager.instance.CheckPoints.Count);
+            }
         }
     }
 }

@@ -32,13 +32,15 @@ namespace Tests
             return Object.FindObjectsOfType<MapMarkerItem>();
         }
 
-        /// <summary>Drives the race loaded in the GameScene lap by lap to its finish (the physics' trigger messages).</summary>
-        static void Race()
+        /// <summary>Drives the race loaded in the GameScene lap by lap to its finish (the physics' trigger messages), after the
+        /// given look at its start.</summary>
+        static void Race(System.Action started = null)
         {
             Online.Until(() => GameManager.CurrentScene == Enums.Scene.GameScene && TrackManager.instance != null && TrackManager.instance.CheckPoints.Count > 0, 20, "the GameScene with its track");
             Engine.Run(1);
             InGameUIManager.instance.StartRace();
             Online.Until(() => GameManager.IsRaceStart, 10, "the countdown");
+            if (started != null) started();
             for (int lap = 0; lap < GameManager.LapsInRace; lap++)
                 RaceTests.DriveLap();
             Assert.True(GameManager.IsRaceFinish);
@@ -124,7 +126,12 @@ namespace Tests
 
             int coins = PlayerProgression.Coins, reward = BossManager.Instance.SelectedBoss.GetRewardWithMultiplier;
             UIManager.instance.StartGame();
-            Race();
+            Race(() =>
+            {
+                // The boss races as its ghost car, driving its recording.
+                Engine.Run(1.5f);
+                RaceTests.OnRecording(GameObject.Find("GhostCar(Clone)").transform, RaceTests.Recording(BossManager.Instance.SelectedBoss.BossGhost.Data));
+            });
             Online.Until(() => Stored.Bosses.Contains(boss) && PlayerProgression.MultiplierData.LeagueMultiplier == Constants.LeagueReward[boss], 10, "the beaten boss posted");
             Assert.Contains(boss, PlayerProgression.BeatedBosses);
             Assert.Contains(PlayerProgression.PurchasedCars, c => c.Code == Constants.BOSSCARS[boss - 1]);

@@ -1,8 +1,9 @@
 // Stand-in of the game's server: the only made-up data it serves, in one place: a new player's defaults, the
-// config and the level/league caps sent at player login, the tour and boss maps, and the current cup and event.
+// config and the level/league caps sent at player login, the tour and boss maps with the boss's run, and the current cup and event.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace Server
 {
@@ -59,7 +60,7 @@ namespace Server
         /// <summary>Five tour maps: rectangular loops of different sizes on the 14×14 grid.</summary>
         public static IEnumerable<MapState> TourMaps()
         {
-            int[][] boxes = { new[] { 3, 4, 10, 8 }, new[] { 2, 3, 11, 9 }, new[] { 4, 2, 9, 11 }, new[] { 1, 5, 12, 8 }, new[] { 3, 3, 10, 10 } };
+            int[][] boxes = { new[] { 3, 4, 10, 8 }, new[] { 2, 3, 11, 9 }, new[] { 4, 2, 9, 11 }, new[] { 2, 5, 11, 8 }, new[] { 3, 3, 10, 10 } };
             return boxes.Select((b, i) => State(Loop("tour-" + (i + 1), "Tour Track " + (i + 1), b[0], b[1], b[2], b[3]), i % 3));
         }
 
@@ -71,6 +72,35 @@ namespace Server
         static MapState State(MapData m, int tourType, bool listed = true)
         {
             return new MapState { Map = m, CreatorId = Creator.Id, Slot = -1, Listed = listed, TourMapType = tourType, LastClaimed = DateTime.UtcNow };
+        }
+
+        /// <summary>A made-up run of a loop map's laps in its target time, as the client uploads one (JSON of GhostManager's DataPoints):
+        /// from the start line (rotation 0-3: right, up, left, down) along the road to the next cell not yet driven, at each cell's
+        /// centre where the game builds it (50 units a cell scaled 0.6, the grid beginning two cells before the road), heading on.</summary>
+        public static string Run(MapData m)
+        {
+            int[] block = m.BlockCharacters.Split(',').Select(int.Parse).ToArray(), rot = m.RotationCharacters.Split(',').Select(int.Parse).ToArray();
+            int[] dx = { 1, 0, -1, 0 }, dy = { 0, -1, 0, 1 };
+            Func<int, int, bool> road = (x, y) => x >= 0 && y >= 0 && x < 14 && y < 14 && block[y * 14 + x] != 18 && block[y * 14 + x] != 0;
+            var cells = Enumerable.Range(0, block.Length).Where(i => road(i % 14, i / 14)).ToList();
+            int start = Array.IndexOf(block, 2), x0 = cells.Min(i => i % 14) - 2, y0 = cells.Min(i => i / 14) - 2, laps = Math.Max(m.Laps, 1);
+            var lap = new List<int> { start };
+            for (int d = rot[start]; d >= 0; )
+            {
+                int c = lap[lap.Count - 1] + dx[d] + 14 * dy[d];
+                lap.Add(c);
+                d = Enumerable.Range(0, 4).FirstOrDefault(k => road(c % 14 + dx[k], c / 14 + dy[k]) && !lap.Contains(c + dx[k] + 14 * dy[k]), -1);
+            }
+            float dt = m.TargetTime / laps / lap.Count;
+            return JsonConvert.SerializeObject(Enumerable.Range(0, laps * lap.Count + 1).Select(k =>
+            {
+                int c = lap[k % lap.Count], n = lap[(k + 1) % lap.Count];
+                return new
+                {
+                    Time = k * dt, Position = new { x = ((c % 14 - x0) * 50 + 25) * 0.6f, y = -((c / 14 - y0) * 50 + 25) * 0.6f, z = 0f },
+                    Rotation = new { x = 0f, y = 0f, z = (float)((Math.Atan2(c / 14 - n / 14, n % 14 - c % 14) * 180 / Math.PI + 360) % 360) }
+                };
+            }));
         }
 
         /// <summary>A loop from (x0,y0) to (x1,y1): straights (type 1), corners (type 3), start line (type 2) on the top

@@ -95,7 +95,7 @@ namespace Server
                 var best = Store.Scores.Where(x => x.H.MapId == m.Map.Id && x.Ghost != null).OrderBy(x => x.H.Total).FirstOrDefault();
                 var ghost = best != null ? best.Ghost : new GhostCarData
                 {
-                    Id = "ghost-" + m.Map.Id, ScoreType = TargetTime,
+                    Id = "ghost-" + m.Map.Id, ScoreType = TargetTime, Version = "1", Data = Catalogue.Run(m.Map),
                     Highscore = new BaseHighscore { Id = "score-" + m.Map.Id, MapId = m.Map.Id, Player = Catalogue.Creator, BestLap = m.Map.TargetTime / m.Map.Laps, Total = m.Map.TargetTime }
                 };
                 return new CQ<MapData, GhostCarData> { FirstItem = m.Map, SecondItem = ghost };
