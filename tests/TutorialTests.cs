@@ -57,6 +57,8 @@ namespace Tests
                 Engine.Run(1);
                 InGameUIManager.instance.StartRace();
                 Online.Until(() => GameManager.IsRaceStart, 6, "the countdown");
+                Engine.Run(1.5f);
+                RaceTests.OnRecording(GameObject.Find("GhostCar(Clone)").transform, RaceTests.Recording(BossManager.Instance.SelectedBoss.BossGhost.Data));
                 for (int lap = 0; lap < GameManager.LapsInRace; lap++) RaceTests.DriveLap();
                 BossResultPanel result = InGameUIManager.instance.HighscoreDialog.BossResultPanel.GetComponent<BossResultPanel>();
                 Online.Until(() => result.gameObject.activeInHierarchy, 10, "the tutorial result");
