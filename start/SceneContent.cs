@@ -14,12 +14,14 @@ namespace Start
     public sealed class SceneContent
     {
         readonly List<Component> made = new List<Component>();
-        // Scripts created for a field are that field's own (a dialog's two score lists are two lists).
+        // Scripts created for a field or set to one by the scene are that field's own (a dialog's score lists and a panel's reward row are four lists).
         readonly HashSet<Component> created = new HashSet<Component>();
 
         static readonly Assembly game = typeof(GameManager).Assembly;
 
         const int ArtRow = 32;
+        // Rows a script fills from the top of a list: the cup's and event's top three, a tour's three rivals, the podium.
+        const int Rows = 3;
 
         /// <summary>A scene object named as the game finds it (by default its type's name), carrying the script.</summary>
         public T Add<T>(string name = null, bool active = true, Transform parent = null) where T : Component
@@ -63,6 +65,9 @@ namespace Start
         /// <summary>Fills every serialized reference of the scene's scripts, the ones created on the way too.</summary>
         public void Wire()
         {
+            foreach (Component c in made)
+                foreach (FieldInfo f in Fields(c.GetType()))
+                    if (f.GetValue(c) is Component part && part.GetType().Assembly == game) created.Add(part);
             for (int i = 0; i < made.Count; i++) Fill(made[i], made[i], 0);
         }
 
@@ -71,17 +76,22 @@ namespace Start
             return (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized;
         }
 
+        static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(Component).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Serialized(f)) yield return f;
+        }
+
         void Fill(object target, Component owner, int depth)
         {
-            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Component).Assembly && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!Serialized(f)) continue;
-                    object value = f.GetValue(target);
-                    if (value == null || (value is UnityEngine.Object o && !o)) f.SetValue(target, Blank(f.FieldType, f.Name, owner, depth));
-                    // A private list shown in the inspector only (UIDialogManager.LevelUpQueue) is the code's own, left empty.
-                    else if (value is IList list && list.Count == 0 && !f.FieldType.IsArray && f.IsPublic) AddSceneObjects(list, Element(f.FieldType));
-                }
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                object value = f.GetValue(target);
+                if (value == null || (value is UnityEngine.Object o && !o)) f.SetValue(target, Blank(f.FieldType, f.Name, owner, depth));
+                // A private list shown in the inspector only (UIDialogManager.LevelUpQueue) is the code's own, left empty.
+                else if (value is IList list && list.Count == 0 && !f.FieldType.IsArray && f.IsPublic) AddSceneObjects(list, Element(f.FieldType));
+            }
         }
 
         static Type Element(Type type)
@@ -126,10 +136,14 @@ namespace Start
                 {
                     // Art looked up by index (avatars, icons per league): a row of blank placeholders.
                     Array art = Array.CreateInstance(element, ArtRow);
-                    for (int i = 0; i < ArtRow; i++) art.SetValue(widget ? Child(name + i, owner).gameObject.GetComponent(element) : Blank(element, name + i, owner, depth), i);
+                    for (int i = 0; i < ArtRow; i++) art.SetValue(widget ? Widget(name + i, owner).GetComponent(element) : Blank(element, name + i, owner, depth), i);
                     return art;
                 }
-                List<Component> found = typeof(Component).IsAssignableFrom(element) ? made.Where(c => element.IsInstanceOfType(c)).ToList() : new List<Component>();
+                bool script = typeof(Component).IsAssignableFrom(element);
+                List<Component> found = script ? made.Where(c => element.IsInstanceOfType(c) && !created.Contains(c)).ToList() : new List<Component>();
+                // Rows of the game's widgets that the scene has none of (standings, rivals): a row of the field's own.
+                if (found.Count == 0 && script && element.Assembly == game && !element.IsAbstract)
+                    for (int i = 0; i < Rows; i++) { Component c = Add(element, element.Name + i, true, owner.transform); created.Add(c); found.Add(c); }
                 Array array = Array.CreateInstance(element, found.Count);
                 for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
                 return array;
@@ -164,6 +178,14 @@ namespace Start
         static Transform Child(string name, Component owner)
         {
             return Engine.Blank(name, Engine.Blank(name + "Holder", owner.transform).transform).transform;
+        }
+
+        // A widget of a row holds its content as its first child (a car preview its car).
+        static GameObject Widget(string name, Component owner)
+        {
+            GameObject widget = Child(name, owner).gameObject;
+            Engine.Blank("Content", widget.transform);
+            return widget;
         }
 
         /// <summary>Fills a script added later to a blank placeholder, from the scene's live objects.</summary>

@@ -1,7 +1,8 @@
 // Assets the menu's scripts read their items from: the cars' values in Resources ("CarValuesPrefab"), one Car per
-// code of the showroom order (Constants.CARORDER), its class from its code; and QuestManager's tutorial quests, one
-// per TutorialQuestType, handed out in that order.
+// code of the showroom order (Constants.CARORDER), its class from its code; QuestManager's tutorial quests, one
+// per TutorialQuestType, handed out in that order; and the team avatars, the team tab's preview showing the first.
 using System.Linq;
+using RaceCentral.UI;
 using UnityEngine;
 
 namespace Start
@@ -22,9 +23,21 @@ namespace Start
                 int i = System.Array.IndexOf(Constants.CARORDER, code);
                 car.CarPrice = 1000 * i * i;
                 car.SkinPrices = new[] { Vector2.zero, new Vector2(500, 0), new Vector2(0, 5), new Vector2(2000, 0) };
+                // Upgrades: the first level 250 coins for a street car, 500 rally, 1000 race; each next level half as dear again.
+                car.TopSpeedUpgradeStartPrice = car.GripUpgradeStartPrice = car.TurnUpgradeStartPrice = 250 << (int)car.CarClass;
+                car.TopSpeedUpgradeTimer = car.GripUpgradeTimer = car.TurnUpgradeTimer = 1.5f;
                 car.CarBody = Engine.Asset(code + "Body");
                 car.transform.SetParent(prefab.transform, false);
             }
+        }
+
+        /// <summary>The team avatars' art; the team tab's avatar preview shows the first, as the scene's image does.</summary>
+        static void TeamAvatars(SceneContent s, AvatarManager avatars)
+        {
+            avatars.TeamAvatars = Enumerable.Range(0, 8).Select(i => new Sprite { name = "TeamAvatar" + i }).ToArray();
+            TeamAvatarSelector selector = s.Add<TeamAvatarSelector>(null, true, s.Add<TeamEditTab>(null, false).transform);
+            selector.AvatarPreviewImage = Engine.Blank("AvatarPreviewImage", selector.transform).GetComponent<UnityEngine.UI.Image>();
+            selector.AvatarPreviewImage.sprite = avatars.TeamAvatars[0];
         }
 
         static GameObject tutorialQuests;

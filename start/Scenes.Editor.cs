@@ -27,6 +27,7 @@ namespace Start
             s.Add<AvatarManager>();
             s.Add<ProgressionHandler>();
             s.Add<UIDialogManager>();
+            s.Add<TicketConvertDialog>(null, false);
             s.Add<PopupManager>();
             foreach (Enums.Popup type in System.Enum.GetValues(typeof(Enums.Popup)))
                 s.Add<Popup>(type + "Popup", false).Type = type;

@@ -13,6 +13,7 @@ namespace Start
             Race(s);
             s.Add<TransitionDialog>(null, false);
             s.Add<GameManagerBackendHandler>();
+            s.Add<EventBackendHandler>();
             QuestManager quests = s.Add<QuestManager>();
             quests.TutorialQuestItem = TutorialQuestItem();
             quests.QuestItem = QuestItem();

@@ -1,5 +1,5 @@
-// The daily quests' templates (QuestManager.QuestItem, a prefab whose children carry Quest): one per quest type but
-// the tutorial's, the targets and reward cards chosen here, as the prefab's own are not in the code.
+// The daily quests' templates (QuestManager.QuestItem, a prefab whose children carry Quest): one per quest type that the
+// game's code checks (QuestChecker.QuestCheck's callers), the targets and reward cards chosen here, as the prefab's own are not in the code.
 using RaceCentral;
 using UnityEngine;
 
@@ -13,15 +13,15 @@ namespace Start
         {
             if (dailyQuests != null) return dailyQuests;
             dailyQuests = Engine.Asset("QuestItem");
-            for (Enums.QuestType t = 0; t <= Enums.QuestType.TourStreak; t++)
+            foreach (Enums.QuestType t in new[] { Enums.QuestType.TourRace, Enums.QuestType.TourFinish, Enums.QuestType.TourStreak, Enums.QuestType.DriftInRace,
+                Enums.QuestType.DriftContinuously, Enums.QuestType.Event, Enums.QuestType.CreateTrack })
             {
-                if (t == Enums.QuestType.Tutorial) continue;
                 Quest quest = Engine.Asset("Quest" + t).AddComponent<Quest>();
                 quest.QuestId = 1 + (int)t;
                 quest.Type = t;
                 // Tour quests: a tier at or better than 2; drift quests: at least 500 points; tracks: any type.
                 quest.TargetValue = t == Enums.QuestType.DriftInRace || t == Enums.QuestType.DriftContinuously ? 500 : t == Enums.QuestType.CreateTrack ? -1 : 2;
-                quest.ProgressionTarget = t == Enums.QuestType.Race || t == Enums.QuestType.TourRace ? 3 : 1;
+                quest.ProgressionTarget = t == Enums.QuestType.TourRace ? 3 : 1;
                 quest.RewardCards = 2;
                 quest.transform.SetParent(dailyQuests.transform, false);
             }

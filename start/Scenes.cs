@@ -81,7 +81,7 @@ namespace Start
             s.Add<CupManager>();
             s.Add<EventManager>();
             s.Add<BossManager>().Bosses = Bosses();
-            s.Add<AvatarManager>();
+            TeamAvatars(s, s.Add<AvatarManager>());
             s.Add<OnlineTrackHandler>();
             s.Add<Bellaria.IAP.Purchaser>();
             s.Add<TopBarUI>();

@@ -52,6 +52,8 @@ namespace Tests
             string me = GameManager.UserId;
             Assert.Contains(me, Stored(() => Store.Cup.Pools.First(p => p.Id == CupManager.SelectedCup.CupPoolId).Members));
             Assert.NotNull(PlayerProgression.ActiveCup);
+            // A rival in the pool: the race's end shows two standing rows.
+            lock (Store.Gate) Store.Cup.Pools.First(p => p.Id == CupManager.SelectedCup.CupPoolId).Members.Add(Store.NewPlayer(Store.NewId(), "FI").P.Id);
 
             MapPreview map = CupManager.SelectedCup.MapPreviews.First(m => !m.IsCompleted);
             UIManager.instance.GetMenu<CareerMenu>().OpenRaceInfoDialog(map);
@@ -65,6 +67,7 @@ namespace Tests
                 RaceTests.DriveLap();
             Online.Until(() => Stored(() => Store.Scores.Any(s => s.Type == 1 && s.H.Player.Id == me && s.H.MapId == map.MapData.Id)), 10, "the cup score");
             Online.Until(() => CupManager.instance.IsCupTrackCompleted(map.MapData.Id), 10, "the cup track completed");
+            Online.Until(() => InGameUIManager.instance.HighscoreDialog.StandingsList.Items.Count == 2, 10, "two cup standing rows");
 
             InMainMenu();
             UIManager.instance.ToggleCareerMenu(Enums.GameModes.Cup);
@@ -72,7 +75,7 @@ namespace Tests
             int index = CupManager.instance.GetIndexWithMapId(map.MapData.Id);
             Online.Until(() => CupManager.instance.Positions.Count > index && CupManager.instance.Positions[index] == 1, 10, "the cup positions");
             Online.Until(() => tab.CupStandingsPanel.activeSelf, 10, "the cup standings");
-            Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, tab.UserStandingItem.NameText.text);
+            Assert.Equal(RaceCentralClient.CurrentPlayer.Nickname, tab.CupStandingItems[0].NameText.text);
         }
 
         [Fact]

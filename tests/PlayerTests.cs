@@ -97,7 +97,9 @@ namespace Tests
             Assert.True(garage.RaceButton.activeSelf);
             Online.Until(() => Stored.P.Coins == coins - price, 10, "the purchase stored");
 
-            // Tuning raises the car's levels; a ticket skin is bought and worn.
+            // Tuning, its three buttons usable on the new car, raises the car's levels; a ticket skin is bought and worn.
+            CarUpgradePanel upgrades = garage.UpgradePanel;
+            Assert.True(upgrades.TopSpeedUpgradeButton.interactable && upgrades.GripUpgradeButton.interactable && upgrades.TurnSpeedUpgradeButton.interactable);
             CarData owned = PlayerProgression.PurchasedCars.First(c => c.Code == next.CarCode);
             int speed = owned.TopSpeedUpgrade, grip = owned.GripUpgrade, turn = owned.TurnSpeedUpgrade;
             TuningManager.instance.UpgradeTopSpeedCallback();

@@ -107,7 +107,6 @@ namespace Tests
             // Create an invite-only team; two players ask to join; one is accepted, promoted and kicked, the other declined.
             tab.TeamEditButton.onClick.Invoke();
             tab.TeamEditTab.TeamNameInputField.text = mine;
-            tab.TeamEditTab.TeamAvatarSelector.NextButton.onClick.Invoke();
             tab.TeamEditTab.TeamTypeSelector.InviteToggle.isOn = true;
             tab.TeamEditTab.btnCreateTeamClick();
             Online.Until(() => tab.TeamViewTab.gameObject.activeSelf && tab.TeamViewTab.TeamContainerHeader.TeamNameText.text == mine, 5, "the created team");

@@ -125,11 +125,13 @@ namespace Tests
             int income = 2 * global::Server.Catalogue.MyTrackCoinsPerHour;
             Assert.Equal(income + "/" + global::Server.Catalogue.MyTrackMaxCoins, slot.ClaimContainer.MoneyAmountText.text);
 
-            int coins = PlayerProgression.Coins;
+            int coins = PlayerProgression.Coins, stored = global::Server.Store.PlayerOf(GameManager.UserId).P.Coins;
             slot.ClaimContainer.btnClaimIncomeClick();
             UnityEngine.Object.FindObjectOfType<IncomeDoubleDialog>().OnClaimButtonClicked();
             Assert.Equal(coins + income, PlayerProgression.Coins);
-            Online.Until(() => global::Server.Store.Maps[own.Id].LastClaimed > DateTime.UtcNow.AddMinutes(-1), 5, "the claim");
+            Online.Until(() => global::Server.Store.Maps[own.Id].LastClaimed > DateTime.UtcNow.AddMinutes(-1) && global::Server.Store.PlayerOf(GameManager.UserId).P.Coins != stored, 5, "the claim");
+            Engine.Run(1);
+            Assert.Equal(stored + income, global::Server.Store.PlayerOf(GameManager.UserId).P.Coins);
             Assert.Equal(0, global::Server.Store.CurrentCoins(global::Server.Store.Maps[own.Id]));
 
             slot.UI_OnPlayButtonUiClicked();

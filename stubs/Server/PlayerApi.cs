@@ -105,8 +105,8 @@ namespace Server
                 MapState m;
                 c.Need(Store.Maps.TryGetValue(q.FirstItem ?? "", out m) && m.CreatorId == c.MeId, "Not your map");
                 var reward = new RewardData { RewardId = Store.NewId(), Coins = Store.CurrentCoins(m) };
+                // The claim starts the income again; the client pays the coins itself through updatestats.
                 m.LastClaimed = DateTime.UtcNow;
-                Store.AddStats(c.Me, reward.Coins, 0, 0, 0);
                 return reward;
             });
 
