@@ -153,7 +153,7 @@ public class AiUtil
     }
     public static int[,] Reshape1DTo2D(int[] array, int width, int height)
     {
-        int[,] array2D = new int[height, width];
+        int[,] array2D = new int[width, height];
       
         for (int y = 0; y < height; y++)
         {
@@ -164,9 +164,9 @@ public class AiUtil
                     Debug.Log("Here");
                 }
 
-                // The row stride is height, not width, and the result is stored as [x,y] in an
-                // array sized [height,width]. Both are only consistent when width equals height.
-                int n = array[height * y + x];
+                // The row stride is width, and the result is stored as [x,y] in an
+                // array sized [width,height].
+                int n = array[width * y + x];
                 array2D[x, y] = n;
             }
         }
@@ -174,13 +174,13 @@ public class AiUtil
     }
     public static int[,] Reshape1DTo2D(int[] array, int width, int height, ref int startX, ref int startY)
     {
-        int[,] array2D = new int[height, width];
+        int[,] array2D = new int[width, height];
 
         for (int y = 0; y < height; y++)
         {
             for (int x = 0; x < width; x++)
             {
-                int n = array[height * y + x];
+                int n = array[width * y + x];
                 array2D[x, y] = n;
                 // Cell value 2 marks the start. If there are several, the last one in scan order
                 // wins. With none, startX and startY keep their incoming values.
@@ -211,7 +211,7 @@ public class AiUtil
     internal static Vector2 Get2DCoordinates(int index, int width, int height)
     {
         int y = index / width;
-        int x = index - y * height;
+        int x = index - y * width;
 
         return new Vector2(x, y);
     }
