@@ -624,9 +624,9 @@ namespace Bellaria.Azure
                 else
                 {
                     // The error text is parsed as a JSON BadRequest for its Message.
-                    BadRequest bf = Bellaria.Serialization.JSON.DeserializeObject<BadRequest>(request.Error.Message);
+                    BadRequest bf = (request != null && request.Error != null) ? Bellaria.Serialization.JSON.DeserializeObject<BadRequest>(request.Error.Message) : null;
                     RaceCentral.UI.PopupManager.ShowNotification(string.Empty,
-                    bf.Message,
+                    bf != null ? bf.Message : Localization.BellariaLanguageManager.GetText("Backend.UnexpectedError"),
                     RaceCentral.UI.PopupType.Error,
                     VersionMismatchCallback,
                     RaceCentral.Enums.Size.Medium);
@@ -661,9 +661,9 @@ namespace Bellaria.Azure
             }
             else
             {
-                BadRequest bf = Bellaria.Serialization.JSON.DeserializeObject<BadRequest>(request.Error.Message);
+                BadRequest bf = (request != null && request.Error != null) ? Bellaria.Serialization.JSON.DeserializeObject<BadRequest>(request.Error.Message) : null;
                 RaceCentral.UI.PopupManager.ShowNotification(string.Empty,
-                bf.Message,
+                bf != null ? bf.Message : Localization.BellariaLanguageManager.GetText("Backend.UnexpectedError"),
                 RaceCentral.UI.PopupType.Error,
                 VersionMismatchCallback,
                 RaceCentral.Enums.Size.Medium);
@@ -822,11 +822,12 @@ namespace Bellaria.Azure
         /// </summary>
         private void CallbackHandler<T>(BestHTTP.HTTPRequest sender, BestHTTP.HTTPResponse data)
         {
-            // With a null response or sender the stored callback is not called.
-            if (data != null && sender != null)
+            // With a null sender the stored callback is not called. A null response is passed on
+            // as a failure with empty text.
+            if (sender != null)
             {
                 object action;
-                if (data.IsSuccess)
+                if (data != null && data.IsSuccess)
                 {
                     if (requests.TryGetValue(sender, out action))
                     {
@@ -850,7 +851,7 @@ namespace Bellaria.Azure
                 {
                     if (requests.TryGetValue(sender, out action))
                     {
-                        Result<T> result = new Result<T>(data.DataAsText);
+                        Result<T> result = new Result<T>(data != null ? data.DataAsText : string.Empty);
 
                         try
                         {
