@@ -269,7 +269,8 @@ namespace Bellaria.Azure {
         private void Connection_OnClosed(Connection connection) {
             IsConnected = false;
 
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
         }
 
         private void Connection_OnStateChanged(Connection connection, ConnectionStates oldState, ConnectionStates newState) {
@@ -281,24 +282,28 @@ namespace Bellaria.Azure {
         /// </summary>
         private void Connection_OnReconnecting(Connection connection) {
 
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
 
         }
 
         private void Connection_OnReconnected(Connection connection) {
             IsConnected = true;
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
         }
 
         /// <summary>
         /// The message content is ignored; only the current state is announced.
         /// </summary>
         private void Connection_OnNonHubMessage(Connection connection, System.Object data) {
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
         }
 
         private void Connection_OnError(Connection connection, string error) {
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
         }
 
         /// <summary>
@@ -307,7 +312,8 @@ namespace Bellaria.Azure {
         /// </summary>
         private void Connection_OnConnected(Connection connection) {
             IsConnected = true;
-            OnConnectionStateChanged.Invoke(connection.State);
+            if (OnConnectionStateChanged != null)
+                OnConnectionStateChanged.Invoke(connection.State);
 
             Bellaria.GameServices.BellariaGameService.Instance.ConnectToService();
         }
