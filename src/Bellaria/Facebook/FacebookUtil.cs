@@ -389,13 +389,13 @@ namespace Bellaria.Facebook
 		}
 
 		/// <summary>
-		/// Finds the first cached entry with this id. Duplicate ids are possible, and only the
-		/// first gets the picture.
+		/// Finds the newest cached entry with this id. Duplicate ids are possible, and only the
+		/// newest gets the picture.
 		/// </summary>
 		private GlobalUser PopulateGlobalUser(string facebookId, int size = 80)
 		{
 			string fbId = facebookId;
-			GlobalUser user = Randoms.Where(x => x.FBId == fbId).FirstOrDefault();
+			GlobalUser user = Randoms.Where(x => x.FBId == fbId).LastOrDefault();
 
 			// Builds a square picture URL. For example, size 80 gives ...?width=80&height=80.
 			string url = "http://graph.facebook.com/" + facebookId + "/picture?width=" + size + "&height=" + size;
