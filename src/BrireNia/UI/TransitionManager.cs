@@ -116,7 +116,7 @@ namespace RaceCentral.UI
                 go.transform.localScale = new Vector3(1, 1, 1);
 
                 // Every tile starts at the last frame.
-                Tiles.Add(new Tile(startingX + xAxis, startingY + yAxis, go.GetComponent<Image>(), TransitionGraphics.Length));
+                Tiles.Add(new Tile(startingX + xAxis, startingY + yAxis, go.GetComponent<Image>(), TransitionGraphics.Length - 1));
 
                 xAxis++;
 
