@@ -76,9 +76,11 @@ public class CupManager : MonoBehaviour
 		{
 			if(SelectedCup != null) 
 			{
-				// Compares time of day only, so the result wraps at UTC midnight; the end is
-				// TimeLeft measured from RefreshTime.
+				// Compares time of day, counting a time earlier than RefreshTime as the next day;
+				// the end is TimeLeft measured from RefreshTime.
 				timer = DateTime.UtcNow.TimeOfDay;
+				if (timer < RefreshTime)
+					timer += TimeSpan.FromDays(1);
 				EndTime = SelectedCup.TimeLeft + RefreshTime;
 				if (EndTime - timer < TimeSpan.FromSeconds(0))
 					return true;
