@@ -33,6 +33,8 @@ public class EventManager : MonoBehaviour
     private TimeSpan timer;
     private TimeSpan EndTime;
     public TimeSpan EventRefreshTime;
+    // UTC date on which EventRefreshTime was taken
+    private DateTime eventRefreshDate = DateTime.UtcNow.Date;
 
     /// <summary>
     /// Event Manager instance.
@@ -102,7 +104,7 @@ public class EventManager : MonoBehaviour
         {
             if (EventManager.ActiveEvent != null)
             {
-                this.timer = DateTime.UtcNow.TimeOfDay;
+                this.timer = DateTime.UtcNow - this.eventRefreshDate;
                 // EndTime is TimeLeft measured from the time of day stored by SetEvent. Set at
                 // 10:00 UTC with 2h left gives 12:00; at 11:30 the event has 30 minutes left.
                 this.EndTime = (EventManager.ActiveEvent.TimeLeft + EventRefreshTime);
@@ -130,7 +132,9 @@ public class EventManager : MonoBehaviour
         ActiveEvent.VehicleData.Skin = "0";
 
         // set start event refresh time
-        EventManager.Instance.EventRefreshTime = DateTime.UtcNow.TimeOfDay;
+        DateTime refreshNow = DateTime.UtcNow;
+        EventManager.Instance.EventRefreshTime = refreshNow.TimeOfDay;
+        EventManager.Instance.eventRefreshDate = refreshNow.Date;
         RaceCentralClient.MailboxApi.GetMessages(this.GetMessagesCallback);
     }      
 
