@@ -45,6 +45,7 @@ public class CupStartPanel : MonoBehaviour
         // Stops the wait loop and the timeout so a later enable starts fresh. The flags are reset
         // to match.
         StopAllCoroutines();
+        CancelInvoke("ContinueToRace");
         findingPlayers = false;
         findReady = false;
     }

@@ -43,6 +43,7 @@ public class EventStartPanel : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        CancelInvoke("ContinueToRace");
         findingPlayers = false;
         findReady = false;
     }
