@@ -58,17 +58,20 @@ public class FXHandler : MonoBehaviour
 		// The same system is added again on each call, so the list can hold duplicates until
 		// StopAllSystems clears it.
 		CurrentlyPlaying.Add (Confetti);
+		Confetti.gameObject.SetActive (true);
 		Confetti.Play ();
 	}
 
 	public void PlayTrophyFX(){
 		CurrentlyPlaying.Add (TrophyBackgroundFX);
+		TrophyBackgroundFX.gameObject.SetActive (true);
 		TrophyBackgroundFX.Play ();
 	}
 
 	/* FOR REWARD FX*/
 	public void PlayRewardFX(){
 		CurrentlyPlaying.Add (Confetti);
+		Confetti.gameObject.SetActive (true);
 		Confetti.Play ();
 	}
 
