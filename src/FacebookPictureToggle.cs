@@ -39,6 +39,9 @@ public class FacebookPictureToggle : MonoBehaviour {
 
     private void OnDisable() {
         ToggleObject.onValueChanged.RemoveListener(ValueChanged);
+
+        FacebookUtil.OnLogin -= OnFacebookLogin;
+        FacebookUtil.OnLogout -= OnFacebookLogout;
     }
 
     private void OnFacebookLogin(string fbId) {
