@@ -315,7 +315,7 @@ public class GameSoundManager : SoundManager
 				tyreTrim.SetParameter(Mathf.Lerp(0.2f, 1, rpm));
 			}
 
-			if (tyreGravel != null && previousCarState.Surface == Enums.Surface.Gravel)
+			if (tyreGravel != null && previousCarState.Surface == Enums.Surface.Gravel && previousCarState.SurfaceAction != Enums.SurfaceAction.Air)
 			{
 				PLAYBACK_STATE state = tyreGravel.GetPlaybackState();
 				// Any nonzero speed counts as moving, including negative values.
@@ -338,6 +338,14 @@ public class GameSoundManager : SoundManager
 					}
 				}
 
+			}
+			else if (tyreGravel != null)
+			{
+				PLAYBACK_STATE state = tyreGravel.GetPlaybackState();
+				if (state != PLAYBACK_STATE.STOPPED && state != PLAYBACK_STATE.STOPPING)
+				{
+					tyreGravel.Stop();
+				}
 			}
 
 			if (tyreOffroad != null)
