@@ -4,7 +4,7 @@ public class GraphicUtils : MonoBehaviour
 {
     /// <summary>
     /// The first read uploads pending pixel writes with Apply(). Once isApplied is set, later reads
-    /// return the texture without uploading again.
+    /// return the texture without uploading again until the next write or new texture.
     /// </summary>
     public Texture2D    CombinedTexture
     {
@@ -39,6 +39,7 @@ public class GraphicUtils : MonoBehaviour
     public void CreateTexture()
     {
         _combinedTexture =  new Texture2D(16, 16);
+        isApplied = false;
     }
 
     public void CreateTexture(int size, int x, int y)
@@ -47,18 +48,21 @@ public class GraphicUtils : MonoBehaviour
         // example, size 16, x 3, y 5 gives an 80x48 texture with _trackSize (5, 3).
         _combinedTexture = new Texture2D(size * y, size * x);
         _trackSize = new Vector2(y, x);
+        isApplied = false;
     }
 
     public void AddToTexture(Texture2D texture, int x, int y)
     {
         Color[] pixels = texture.GetPixels();
-        _combinedTexture.SetPixels(pixels);
+        _combinedTexture.SetPixels(x * texture.width, y * texture.height, texture.width, texture.height, pixels);
+        isApplied = false;
     }
 
     public void AddToTexture(Rect rect, int x, int y)
     {
         Color[] pixels = _texture.GetPixels( (int)rect.x, (int)rect.y, (int)rect.width, (int)rect.height);
-        _combinedTexture.SetPixels(pixels);
+        _combinedTexture.SetPixels(x * (int)rect.width, y * (int)rect.height, (int)rect.width, (int)rect.height, pixels);
+        isApplied = false;
     }
 
     public void AddToTexture(Rect rect, int x, int y, int rotation)
@@ -96,6 +100,7 @@ public class GraphicUtils : MonoBehaviour
         // A fixed 16x16 block is written, so rect must be 16 by 16 or the pixel count will not
         // match.
         _combinedTexture.SetPixels(tempx, (int)tempy, 16, 16, pixelsRotated);
+        isApplied = false;
     }
 
     public void AddToTexture(Sprite sprite, int x, int y, int rotation)
