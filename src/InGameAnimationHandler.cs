@@ -58,7 +58,7 @@ public class InGameAnimationHandler : MonoBehaviour {
 
     public void StopAllAnimations()
     {
-        animator.StopPlayback();
+        animator.Rebind();
     }
 
     public void AnimateRaceStartScreen()

@@ -24,7 +24,7 @@ namespace UnityEngine
         public void Play(string stateName) { Play(stateName, -1); }
         public void Play(string stateName, int layer) { states[layer < 0 ? 0 : layer] = stateName; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void StopPlayback() { }
+        public void Rebind() { states.Clear(); triggers.Clear(); }
     }
 
     public class StateMachineBehaviour : ScriptableObject { }
