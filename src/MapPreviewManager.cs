@@ -253,6 +253,8 @@ public class MapPreviewManager : MonoBehaviour {
             rowLength = collLength;
         else
             collLength = rowLength;
+        if (offSetColl + collLength > 14)
+            offSetColl = 14 - collLength;
     }
 
     /// <summary>
