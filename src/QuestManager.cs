@@ -432,8 +432,10 @@ public class QuestManager : MonoBehaviour
 
 	public void UpdateQuest(QuestData paramData)
 	{
-		// Assumes the quest is in the log; a missing id gives index -1 and throws.
+		// A quest whose id is not in the log is ignored.
 		int index = ActiveQuestLog.QuestDatas.FindIndex(x => x.QuestId == paramData.QuestId);
+		if (index < 0)
+			return;
 		
 		if (!ActiveQuestLog.QuestDatas[index].IsComplete)
 		{
