@@ -14,9 +14,16 @@ namespace RaceCentral.Azure.Models
         }
 
         /// <summary>
-        /// Null or zero means no timed boost is active.
+        /// Null or zero means no timed boost is active. The time left is kept on the
+        /// Time.realtimeSinceStartup clock, counted from when it is received, as its readers measure it.
         /// </summary>
-        public TimeSpan? RewardMultiplierTimeLeft { get; set; }
+        public TimeSpan? RewardMultiplierTimeLeft
+        {
+            get { return _rewardMultiplierTimeLeft; }
+            set { _rewardMultiplierTimeLeft = value + TimeSpan.FromSeconds(Time.realtimeSinceStartup); }
+        }
+
+        private TimeSpan? _rewardMultiplierTimeLeft;
 
         public float AdMultiplier { get; set; }
 
@@ -29,9 +36,8 @@ namespace RaceCentral.Azure.Models
                 {
                     if (RewardMultiplierTimeLeft.Value.TotalSeconds > 0)
                     {
-						// The time left is measured from app start, not from login. A boost of 600
-						// seconds received 100 seconds after startup therefore lasts only 500 more
-						// seconds, and any restart gives it a full 600 seconds again.
+						// The time left is counted from when it was received, so a boost of 600 seconds
+						// lasts 600 seconds from that moment.
 						if (Time.realtimeSinceStartup < RewardMultiplierTimeLeft.Value.TotalSeconds)
                         {
                             return _rewardMultiplier;
