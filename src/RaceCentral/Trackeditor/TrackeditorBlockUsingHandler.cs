@@ -253,8 +253,7 @@ namespace RaceCentral.Trackeditor
 
             }
 
-            // Decoration labels are not null-checked before a match; a null block is skipped by
-            // the match test, and the !found branch checks the label for null.
+            // A null block is skipped by the match test, and a null label is left unwritten.
             if (paramCategory == TrackBlockCategory.Decoration)
             {
                 for (int i = 0; i < BlockRemainingNumTextDecoration.Length; i++)
@@ -267,8 +266,11 @@ namespace RaceCentral.Trackeditor
                         {
                             found = true;
                             remaining = PlayerProgression.TrackeditorBlocks[j].Own;
-                            SetBarFramesColor(remaining, BlockRemainingNumTextDecoration[i].transform.parent.GetComponentsInChildren<Image>());
-                            BlockRemainingNumTextDecoration[i].text = remaining.ToString();
+                            if (BlockRemainingNumTextDecoration[i] != null)
+                            {
+                                SetBarFramesColor(remaining, BlockRemainingNumTextDecoration[i].transform.parent.GetComponentsInChildren<Image>());
+                                BlockRemainingNumTextDecoration[i].text = remaining.ToString();
+                            }
                         }
                     }
 
@@ -293,12 +295,11 @@ namespace RaceCentral.Trackeditor
         }
 
         /// <summary>
-        /// Gravel clears the shared UsedBlocks array, but Graveyard and Winter do not clear
-        /// anything here.
+        /// Gravel, Graveyard and Winter clear the shared UsedBlocks array, like Asphalt.
         /// </summary>
         private void ClearUsedBlocks(Enums.TrackBlockCategory paramCategory)
         {
-            if (paramCategory == TrackBlockCategory.Asphalt || paramCategory == TrackBlockCategory.Gravel)
+            if (paramCategory == TrackBlockCategory.Asphalt || paramCategory == TrackBlockCategory.Gravel || paramCategory == TrackBlockCategory.Graveyard || paramCategory == TrackBlockCategory.Winter)
             {
                 for (int i = 0; i < UsedBlocks.Length; i++)
                 {
@@ -346,9 +347,9 @@ namespace RaceCentral.Trackeditor
                         }
                     }
                 }
-                // This always writes slot k, so if block 19 never appears, slot 0 is overwritten
-                // with 0.
-                UsedBlocks[k] = n / 4;
+                // Slot k is written only when block 19 appears.
+                if (n > 0)
+                    UsedBlocks[k] = n / 4;
             }
             else if (paramCategory == TrackBlockCategory.Decoration)
             {
@@ -450,15 +451,14 @@ namespace RaceCentral.Trackeditor
         }
 
         /// <summary>
-        /// -1 means no block and returns 0. When nothing matches, x stays 0 and the first inventory
-        /// entry is read; an empty inventory throws.
+        /// -1 means no block and returns 0, as does a block that is not in the inventory.
         /// </summary>
         public int GetRemainingBlocks(int paramBlockNum, int paramBlockType)
         {
             int remaining = 0;
             if (paramBlockNum != -1)
             {
-                int x = 0;
+                int x = -1;
                 for (int i = 0; i < PlayerProgression.TrackeditorBlocks.Count; i++)
                 {
                     if (PlayerProgression.TrackeditorBlocks[i].Code == paramBlockNum && PlayerProgression.TrackeditorBlocks[i].Type == paramBlockType)
@@ -467,7 +467,11 @@ namespace RaceCentral.Trackeditor
                     }
                 }
 
-                if (paramBlockType != 2)
+                if (x == -1)
+                {
+                    remaining = 0;
+                }
+                else if (paramBlockType != 2)
                 {
                     remaining = PlayerProgression.TrackeditorBlocks[x].Own;
                 }
