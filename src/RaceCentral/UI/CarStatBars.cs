@@ -55,6 +55,9 @@ namespace RaceCentral.UI
             SpeedBar.GetComponent<Image>().DOComplete();
             TurnBar.GetComponent<Image>().DOComplete();
             GripBar.GetComponent<Image>().DOComplete();
+            SpeedBar.rectTransform.DOComplete();
+            TurnBar.rectTransform.DOComplete();
+            GripBar.rectTransform.DOComplete();
 
             switch (type)
             {
