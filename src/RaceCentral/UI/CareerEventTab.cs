@@ -103,6 +103,7 @@ namespace RaceCentral.UI
             {
                 _playerScoreFound = false;
                 _topScoresFound = false;
+                _userInTop3 = false;
                 EventStandingsPanel.SetActive(false);
                 TogglePlayerItems(true);
                 Initialize();
@@ -420,6 +421,7 @@ namespace RaceCentral.UI
             else
             {
                 Debug.Log("Fail Join Event! " + response.Error);
+                UIDialogManager.instance.GetDialog<TransitionDialog>().EndLoading();
             }
         }
 
