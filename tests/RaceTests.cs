@@ -76,8 +76,8 @@ namespace Tests
             lock (Server.Store.Gate) saved = Server.Store.Scores.Last(x => x.H.Player.Id == me);
             Assert.Equal(total, saved.H.Total, 3);
             Assert.True(InGameUIManager.instance.HighscoreDialog.TimeAttackRewardPanel.activeSelf);
-            // A tour race is scored as no improvement on the result panel; the tier is the server's.
-            Assert.Equal("0", InGameUIManager.instance.HighscoreDialog.TimeAttackRewardPanel.GetComponent<TimeAttackResultUI>().CoinsText.text);
+            // The first run on the track is a record: the result panel shows the tier's coins; the tier is the server's.
+            Assert.Equal("+" + TimeAttackResultUI.TierCoins((int)saved.Tier), InGameUIManager.instance.HighscoreDialog.TimeAttackRewardPanel.GetComponent<TimeAttackResultUI>().CoinsText.text);
             Assert.Equal(saved.Tier, (int?)InGameUIManager.instance.HighscoreDialog.CurrentRewardTier);
 
             // The race-double ad pays the race's coins again, times the ad multiplier.

@@ -302,7 +302,18 @@ namespace RaceCentral.UI
 
         public void CheckPlayerTourResults(List<BaseHighscore> highscore, float sessionTotalBest, float currentPlayerBestTotal, int currentPlayerPosition)
         {
-            resultType = Enums.TimeAttackResults.NoImprovement;
+            if (highscore != null && (highscore.Count == 0 || sessionTotalBest < highscore[0].Total))
+            {
+                resultType = Enums.TimeAttackResults.GlobalRecord;
+            }
+            else if (currentPlayerBestTotal == 0 || sessionTotalBest < currentPlayerBestTotal)
+            {
+                resultType = Enums.TimeAttackResults.PersonalRecord;
+            }
+            else
+            {
+                resultType = Enums.TimeAttackResults.NoImprovement;
+            }
             SetTimeAttackScore(highscore, sessionTotalBest, currentPlayerBestTotal, currentPlayerPosition);
         }
 
@@ -442,8 +453,8 @@ namespace RaceCentral.UI
                     // reuses the lists already built.
                     if (!GameManagerBackendHandler.FindHighScores)
                     {
-                        SetCupStandings(GameManager.CupStandingScores);
                         SetScores(GameManager.HighScores);
+                        SetCupStandings(GameManager.CupStandingScores);
                         GameManagerBackendHandler.FindHighScores = true;
                     }
                     ResultPanel.GetComponent<ResultPanelUI>().Init(true);
