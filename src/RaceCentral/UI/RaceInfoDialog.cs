@@ -241,6 +241,7 @@ namespace RaceCentral.UI
                 else if (int.Parse(strSplit[i]) == TRACK_TYPE_SNOW)
                 {
                     targetImage.sprite = TrackTypes[3];
+                    break;
                 }
             }
         }
