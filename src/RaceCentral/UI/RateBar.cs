@@ -32,7 +32,7 @@ namespace RaceCentral.UI
         private void Update()
         {
 
-            if (newWidth != 0 && isDoneUpdating == true)
+            if (isDoneUpdating == true)
             { 
                 float newWidth2 = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);
                 MovingBar.rectTransform.sizeDelta = new Vector2(newWidth2, barHeight);
