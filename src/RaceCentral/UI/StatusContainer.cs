@@ -23,8 +23,8 @@ namespace RaceCentral.UI
         private DateTime refreshTime;
         private MyTrack currentMyTrack;
         /// <summary>
-        /// MinValue marks "never initialised", so the first Initialize fixes the unlock moment and
-        /// later calls only recompute from it.
+        /// MinValue marks "never initialised"; an Initialize without a pending countdown fixes the
+        /// unlock moment and later calls only recompute from it.
         /// </summary>
         private TimeSpan timeLeft = TimeSpan.MinValue;
 
@@ -41,7 +41,7 @@ namespace RaceCentral.UI
                 {
                     // Keeping unlockTime from the first call stops re-initialising from restarting
                     // the countdown at the full lock time.
-                    if (timeLeft == TimeSpan.MinValue)
+                    if (timeLeft <= TimeSpan.Zero)
                     {
                         timeLeft = track.MapData.LockTime.Value;
                         unlockTime = DateTime.Now + track.MapData.LockTime.Value;
@@ -55,8 +55,9 @@ namespace RaceCentral.UI
                     var timeString = Utilities.GetTimeFormat(timeLeft, 2);
                     TimeLeftText.text = timeString;
 
-                    // Each call that gets here starts another Timer coroutine without stopping an
-                    // earlier one.
+                    // Each call that gets here stops an earlier Timer coroutine before starting
+                    // another one.
+                    StopAllCoroutines();
                     if (timeLeft > TimeSpan.Zero) StartCoroutine(Timer(timeLeft));
                     return;
                 }
