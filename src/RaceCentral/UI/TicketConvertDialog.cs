@@ -70,7 +70,7 @@ namespace RaceCentral.UI
                 SetMode(TicketDialogMode.NotEnoughTickets);
             }
 
-            ConvertText.text = BellariaLanguageManager.GetText("Notification.BuyMissing", _coinsNeeded);
+            ConvertText.text = BellariaLanguageManager.GetText("Notification.BuyMissing", coins ? _coinsNeeded : _ticketsNeeded);
             PriceText.text = _ticketsNeeded.ToString();
         }
 
