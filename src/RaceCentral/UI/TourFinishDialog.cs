@@ -211,6 +211,11 @@ namespace RaceCentral.UI
 
 		private void LeaveTourCallback(Result<List<String>> result)
 		{
+			if (!result.Success)
+			{
+				// The tour stays active on the server, so the leave price taken earlier is given back.
+				PlayerProgression.UpdateStats(new StatsTransaction(0, 0, 0, RaceCentralClient.Config.TourLeavePriceLeaguePoints), StatsChangeType.GainedReward, Item.Default);
+			}
 			if (result.Success)
 			{
 				
@@ -225,8 +230,8 @@ namespace RaceCentral.UI
         {
             if (result.Success)
             {
-                // The reward is granted only if the post succeeds; either way the active tour is
-                // cleared and saved, so the reward is lost on failure.
+                // The reward is granted only if the post succeeds; on failure the active tour is
+                // kept, so the tour can be finished again.
                 PlayerProgression.UpdateStats(TourReward, StatsChangeType.GainedReward, Item.Default);
                 TourReward = null;
                 PlayerProgression.ActiveTour = null;
@@ -238,7 +243,6 @@ namespace RaceCentral.UI
             else
             {
                 TourReward = null;
-                PlayerProgression.ActiveTour = null;
                 DataUtils.SaveCareerData();
             
                 UIManager.instance.GetMenu<CareerMenu>().GetTab<CareerTourTab>().GetTracks();
