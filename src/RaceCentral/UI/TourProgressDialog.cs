@@ -459,7 +459,7 @@ namespace RaceCentral.UI
 
             // All done: stop, and reset the timer and targets so the next opening counts from zero
             // again.
-            if (updatedCoins == 0 && updatedXp == 0 && updatedLp == 0 && updatedTotal == 0)
+            if (coinTimer >= 1f)
             {
                 updateRewards = false;
                 coinTimer = 0;
