@@ -667,18 +667,19 @@ public class TuningManager : MonoBehaviour {
 	public int GetClassUpgradePrice(CarPerformance paramClass)
 	{
 		int result = 0;
-        // Only C, B and A have a price; S returns 0. Unlike CalculatePrice, this reads Config
-        // without a null check.
+        // Only C, B and A have a price; S returns 0. Like CalculatePrice, the raw price is used
+        // when there is no config.
+        var multiplier = RaceCentralClient.Config != null ? RaceCentralClient.Config.CarUpgradePriceMultiplier : 1;
         switch (paramClass)
         {
 		case CarPerformance.C:
-			result = (int)(Constants.ClassUpgradePrice [0] * RaceCentralClient.Config.CarUpgradePriceMultiplier);
+			result = (int)(Constants.ClassUpgradePrice [0] * multiplier);
 			break;
 		case CarPerformance.B:
-			result = (int)(Constants.ClassUpgradePrice [1] * RaceCentralClient.Config.CarUpgradePriceMultiplier);
+			result = (int)(Constants.ClassUpgradePrice [1] * multiplier);
 			break;
 		case CarPerformance.A:
-			result = (int)(Constants.ClassUpgradePrice [2] * RaceCentralClient.Config.CarUpgradePriceMultiplier);
+			result = (int)(Constants.ClassUpgradePrice [2] * multiplier);
 			break;
         }
 		return result;
