@@ -626,7 +626,7 @@ public class TutorialManager : MonoBehaviour
     public void EmergencySave()
     {
         PlayerPrefs.SetInt("TUTORIAL_STAGE", (int)CurrentForcedStage);
-        PlayerPrefs.SetInt("TUTORIAL_SINGLE_STAGE", (int)CurrentSingleTutorialStage);
+        PlayerPrefs.SetInt("TUTORIAL_SINGLE_STAGE", (int)CurrentSingleStage);
         stageDone = 0;
         switch (CurrentForcedStage)
         {
