@@ -27,7 +27,7 @@ namespace RaceCentral.UI
             /// Chebyshev distance from the origin, max(|x|,|y|); for (-3, 5) it is 5. Tiles with
             /// the same value animate together as a square ring.
             /// </summary>
-            public int kakkaluku
+            public int Ring
             {
                 get
                 {
@@ -69,8 +69,8 @@ namespace RaceCentral.UI
         public Sprite[] TransitionGraphics;
         public Image Mask;
 
-        int VertailuKakka;
-        int MaxKakka;
+        int CurrentRing;
+        int MaxRing;
         CanvasGroup cg;
 
         int cWidth;
@@ -104,9 +104,9 @@ namespace RaceCentral.UI
             int startingY = halfY * -1;
 
             if (cWidth > cHeight)
-                MaxKakka = cWidth;
+                MaxRing = cWidth;
             else
-                MaxKakka = cHeight;
+                MaxRing = cHeight;
 
             for (int i = 0; i < tilesAmount; i++)
             {
@@ -153,9 +153,9 @@ namespace RaceCentral.UI
                 int startingY = halfY * -1;
 
                 if (cWidth > cHeight)
-                    MaxKakka = cWidth;
+                    MaxRing = cWidth;
                 else
-                    MaxKakka = cHeight;
+                    MaxRing = cHeight;
 
                 for (int i = 0; i < tilesAmount; i++)
                 {
@@ -190,9 +190,9 @@ namespace RaceCentral.UI
                 int startingY = halfY * -1;
 
                 if (cWidth > cHeight)
-                    MaxKakka = cWidth;
+                    MaxRing = cWidth;
                 else
-                    MaxKakka = cHeight;
+                    MaxRing = cHeight;
 
                 for (int i = 0; i < tilesAmount; i++)
                 {
@@ -210,7 +210,7 @@ namespace RaceCentral.UI
         }
 
         /// <summary>
-        /// One step per call: tiles within VertailuKakka of the centre advance one frame, and the
+        /// One step per call: tiles within CurrentRing of the centre advance one frame, and the
         /// ring widens by one. Stops when every tile reaches the last frame.
         /// </summary>
         void OpenAnimation()
@@ -220,7 +220,7 @@ namespace RaceCentral.UI
             int tilecount = 0;
             for (int i = 0; i < Tiles.Count; i++)
             {
-                if (Tiles[i].kakkaluku <= VertailuKakka && Tiles[i].Frame < TransitionGraphics.Length - 1)
+                if (Tiles[i].Ring <= CurrentRing && Tiles[i].Frame < TransitionGraphics.Length - 1)
                 {
                     Tiles[i].Frame += 1;
                     Tiles[i].Img.sprite = TransitionGraphics[Tiles[i].Frame];
@@ -231,7 +231,7 @@ namespace RaceCentral.UI
                 }
             }
 
-            VertailuKakka = VertailuKakka + 1;
+            CurrentRing = CurrentRing + 1;
 
             if(tilecount == 0)
             {
@@ -241,7 +241,7 @@ namespace RaceCentral.UI
         }
 
         /// <summary>
-        /// Counts VertailuKakka down from MaxKakka so the outer rings step back toward frame 0
+        /// Counts CurrentRing down from MaxRing so the outer rings step back toward frame 0
         /// first. When all tiles are at frame 0 it stops and loads the preloader scene.
         /// </summary>
         void CloseAnimation()
@@ -251,7 +251,7 @@ namespace RaceCentral.UI
             int tilecount = 0;
             for (int i = 0; i < Tiles.Count; i++)
             {
-                if (Tiles[i].kakkaluku >= VertailuKakka && Tiles[i].Frame > 0)
+                if (Tiles[i].Ring >= CurrentRing && Tiles[i].Frame > 0)
                 {
                     Tiles[i].Frame -= 1;
                     Tiles[i].Img.sprite = TransitionGraphics[Tiles[i].Frame];
@@ -262,7 +262,7 @@ namespace RaceCentral.UI
                 }
             }
 
-            VertailuKakka = VertailuKakka - 1;
+            CurrentRing = CurrentRing - 1;
 
             if(tilecount == 0)
             {
@@ -284,7 +284,7 @@ namespace RaceCentral.UI
         /// </summary>
         public void CloseScene()
         {
-            VertailuKakka = MaxKakka;
+            CurrentRing = MaxRing;
             Mask.raycastTarget = true;
             cg.blocksRaycasts = true;
             InvokeRepeating("CloseAnimation", 0, 0.03f);
@@ -292,7 +292,7 @@ namespace RaceCentral.UI
 
         public void OpenScene()
         {
-            VertailuKakka = 0;
+            CurrentRing = 0;
             Mask.raycastTarget = false;
             cg.blocksRaycasts = false;
             // The 0.2-second delay gives the new scene time to appear before the tiles start to
