@@ -123,7 +123,7 @@ public class BossBackendHandler : MonoBehaviour
             // The league multiplier is looked up by the last beaten boss. It is only updated when
             // the server call succeeds.
             PlayerProgression.LeagueMultiplier = Constants.LeagueReward[PlayerProgression.GetLastBeatedBoss];
-            Bellaria.Azure.SignalR.Instance.UpdateMultiploersNor(response.Data);
+            Bellaria.Azure.SignalR.Instance.UpdateMultipliersNoSignal(response.Data);
             Debug.Log("BossBeated callback success!");
         }
         else

@@ -225,7 +225,7 @@ namespace Bellaria.Azure {
         /// <summary>
         /// Same as UpdateMultipliers, but takes a raw JSON string instead of a hub message.
         /// </summary>
-        public void UpdateMultiploersNor(string data)
+        public void UpdateMultipliersNoSignal(string data)
         {
             var deserializedSignalrResult = Serialization.JSON.DeserializeSignalrResponse<Result<MultiplierData>>(data);
 
