@@ -528,16 +528,16 @@ public static class PlayerProgression
     {
         get
         {
-            bool booly = false;
+            bool isActive = false;
 
             // A missing key counts as "FALSE", so a bundle stays active until its key is set to
             // some other string.
             if(PlayerPrefs.GetString("BEGINNER_BUNDLE_SHOWED", "FALSE").Equals("FALSE"))
             {
-                booly = true;
+                isActive = true;
             }
 
-            return booly;
+            return isActive;
         }
     }
 
@@ -545,14 +545,14 @@ public static class PlayerProgression
     {
         get
         {
-            bool booly = false;
+            bool isActive = false;
 
             if(PlayerPrefs.GetString("AMATEUR_BUNDLE_SHOWED", "FALSE").Equals("FALSE"))
             {
-                booly = true;
+                isActive = true;
             }
 
-            return booly;
+            return isActive;
         }
     }
 
@@ -560,14 +560,14 @@ public static class PlayerProgression
     {
         get
         {
-            bool booly = false;
+            bool isActive = false;
 
             if(PlayerPrefs.GetString("PRO_BUNDLE_SHOWED", "FALSE").Equals("FALSE"))
             {
-                booly = true;
+                isActive = true;
             }
 
-            return booly;
+            return isActive;
         }
     }
 
@@ -575,14 +575,14 @@ public static class PlayerProgression
     {
         get
         {
-            bool booly = false;
+            bool isActive = false;
 
             if(PlayerPrefs.GetString("LEGEND_BUNDLE_SHOWED", "FALSE").Equals("FALSE"))
             {
-                booly = true;
+                isActive = true;
             }
 
-            return booly;
+            return isActive;
         }
     }
 
@@ -1560,38 +1560,38 @@ public static class PlayerProgression
 
     public static bool HasVehicle(RaceCentral.Azure.Models.CarPerformance carClass)
     {
-        bool booly = false;
+        bool found = false;
 
         for (int i = 0; i < PurchasedCars.Count; i++)
         {
-            if (!booly)
+            if (!found)
             {
                 if (PurchasedCars[i].CarPerformanceClass.ToString().Equals(carClass.ToString()))
                 {
-                    booly = true;
+                    found = true;
                 }
             }
         }
 
-        return booly;
+        return found;
     }
 
     public static bool HasVehicle(CarPerformance carClass)
     {
-        bool booly = false;
+        bool found = false;
 
         for (int i = 0; i < PurchasedCars.Count; i++)
         {
-            if (!booly)
+            if (!found)
             {
                 if (PurchasedCars[i].CarPerformanceClass == carClass)
                 {
-                    booly = true;
+                    found = true;
                 }
             }
         }
 
-        return booly;
+        return found;
     }
 
     /// <summary>
