@@ -64,7 +64,7 @@ public class AiCars : MonoBehaviour
     {
 
         // Requires a scene object named AiControls; the cars themselves are left unparented.
-        Transform parentt = GameObject.Find("AiControls").GetComponent<Transform>();
+        Transform parent = GameObject.Find("AiControls").GetComponent<Transform>();
         for (int i = 0; i < numAiCars; i++)
         {
             var objCar = Resources.Load("Ai/AiCar");
@@ -74,7 +74,7 @@ public class AiCars : MonoBehaviour
             var objControl = Resources.Load("Ai/AiControl");
             GameObject newControl = Instantiate(objControl) as GameObject;
             newControl.name = "AiControl" + i;
-            newControl.transform.SetParent(parentt);
+            newControl.transform.SetParent(parent);
         }
     }
     /// <summary>
@@ -82,15 +82,15 @@ public class AiCars : MonoBehaviour
     /// </summary>
     void setCarValuesObj()
     {
-        Transform parentt = GameObject.Find("GameManager").GetComponent<Transform>();
-        if (parentt.childCount > 0)
+        Transform parent = GameObject.Find("GameManager").GetComponent<Transform>();
+        if (parent.childCount > 0)
         {
-            for (int i = 0; i < parentt.childCount; i++)
+            for (int i = 0; i < parent.childCount; i++)
             {
 
                 // Destroy is deferred to end of frame, so the index loop over childCount does not
                 // skip children.
-                Destroy(parentt.GetChild(i).gameObject);
+                Destroy(parent.GetChild(i).gameObject);
             }
         }
 
@@ -99,7 +99,7 @@ public class AiCars : MonoBehaviour
             var obj = Resources.Load("Ai/AiCarValues");
             GameObject newObj = Instantiate(obj) as GameObject;
             newObj.name = "AiCarValues" + i;
-            newObj.transform.SetParent(parentt);
+            newObj.transform.SetParent(parent);
         }
     }
 }
