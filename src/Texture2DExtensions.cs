@@ -17,7 +17,7 @@ public static class Texture2DExtensions
         var rotatedPixels = rotation == Rotation.HalfCircle
             ? originalPixels.Reverse()
             : Enumerable.Repeat(Enumerable.Range(0, texture.height).Select(i => i * texture.width).Reverse().ToArray(), texture.width)
-                .SelectMany((frpi, rowIndex) => frpi.Select(i => originalPixels[i + rowIndex]));
+                .SelectMany((rowStarts, rowIndex) => rowStarts.Select(i => originalPixels[i + rowIndex]));
         if (rotation == Rotation.Right)
             rotatedPixels = rotatedPixels.Reverse();
         texture.SetPixels32(rotatedPixels.ToArray());
@@ -30,7 +30,7 @@ public static class Texture2DExtensions
         var rotatedPixels = rotation == Rotation.HalfCircle
             ? originalPixels.Reverse()
             : Enumerable.Repeat(Enumerable.Range(0, texture.height).Select(i => i * texture.width).Reverse().ToArray(), texture.width)
-                .SelectMany((frpi, rowIndex) => frpi.Select(i => originalPixels[i + rowIndex]));
+                .SelectMany((rowStarts, rowIndex) => rowStarts.Select(i => originalPixels[i + rowIndex]));
         if (rotation == Rotation.Right)
             rotatedPixels = rotatedPixels.Reverse();
 
@@ -43,7 +43,7 @@ public static class Texture2DExtensions
         var rotatedPixels = rotation == Rotation.HalfCircle
             ? originalPixels.Reverse()
             : Enumerable.Repeat(Enumerable.Range(0, texture.height).Select(i => i * texture.width).Reverse().ToArray(), texture.width)
-                .SelectMany((frpi, rowIndex) => frpi.Select(i => originalPixels[i + rowIndex]));
+                .SelectMany((rowStarts, rowIndex) => rowStarts.Select(i => originalPixels[i + rowIndex]));
         if (rotation == Rotation.Right)
             rotatedPixels = rotatedPixels.Reverse();
 
