@@ -107,33 +107,33 @@ public class GraphicUtils : MonoBehaviour
     {
         Texture2D sprite_texture    = sprite.texture;
 
-        Color32[] pixelsa;
+        Color32[] pixels32;
         switch (rotation)
         {
             case 0:
-                pixelsa = sprite_texture.GetPixels32();
+                pixels32 = sprite_texture.GetPixels32();
                 break;
             case 1:
-                pixelsa = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.Left);
+                pixels32 = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.Left);
                 break;
             case 2:
-                pixelsa = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.HalfCircle);
+                pixels32 = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.HalfCircle);
                 break;
             case 3:
-                pixelsa = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.Right);
+                pixels32 = Texture2DExtensions.RotateWithArrayReturn32(sprite_texture, Texture2DExtensions.Rotation.Right);
                 break;
             default:
-                pixelsa = sprite_texture.GetPixels32();
+                pixels32 = sprite_texture.GetPixels32();
                 break;
         }
 
         int tempx = x * sprite_texture.width;
         // For example, x 2, y 1 and a 16px sprite give an origin of (32, 0).
         int tempy = y * sprite_texture.height - 16;
-        for (int i = 0; i < pixelsa.Length; i++)
+        for (int i = 0; i < pixels32.Length; i++)
         {
             Vector2 temp = AiUtil.Get2DCoordinates(i, sprite_texture.width, sprite_texture.height);
-            _combinedTexture.SetPixel((int)temp.x + tempx, (int)temp.y + tempy, pixelsa[i]);
+            _combinedTexture.SetPixel((int)temp.x + tempx, (int)temp.y + tempy, pixels32[i]);
         }
 
         // This overload uploads after every sprite. The Rect overloads leave the upload to
