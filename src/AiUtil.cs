@@ -193,20 +193,20 @@ public class AiUtil
         }
         return array2D;
     }
-    public static int Convert2Dto1D(int num1, int num2, int width, int height)
+    public static int Convert2Dto1D(int x, int y, int width, int height)
     {
         // Row-major index: (x=3, y=2, width=14) gives 31. The height argument is not used.
-        int result = (num2 * width) + (num1);
+        int result = (y * width) + (x);
         return result;
     }
     public static Vector2 Get2DCoordinates(int index)
     {
  
         // A fixed row length of 14. Index 31 gives row 2, column 3, returned as (3,2).
-        int x = index / 14;
-        int y = index % 14;
+        int row = index / 14;
+        int column = index % 14;
 
-        return new Vector2(y, x);
+        return new Vector2(column, row);
     }
     internal static Vector2 Get2DCoordinates(int index, int width, int height)
     {
