@@ -257,27 +257,27 @@ public class EditorMapData {
     {
         UIDialogManager.instance.ToggleTransition().Init(TransitionDialog.HeaderType.TrackPublish,1, 2f, new string[] { BellariaLanguageManager.GetText("UI.TrackSendingMask.Publishing") });
 
-		string tempSendString = string.Empty;
-		string tempSendString2 = string.Empty;
-		string tempSendString3 = string.Empty;
-		string tempSendString4 = string.Empty;
+		string blocksString = string.Empty;
+		string rotationsString = string.Empty;
+		string typesString = string.Empty;
+		string specialsString = string.Empty;
 
 		for (int i = 0; i < TrackBlocks.Length; i++)
 		{
 			if (i == TrackBlocks.Length - 1)
 			{
-				tempSendString = tempSendString + TrackBlocks[i];
-				tempSendString2 = tempSendString2 + TrackRotations[i];
-				tempSendString3 = tempSendString3 + TrackTypes[i];
-				tempSendString4 = tempSendString4 + TrackSpecials[i];
+				blocksString = blocksString + TrackBlocks[i];
+				rotationsString = rotationsString + TrackRotations[i];
+				typesString = typesString + TrackTypes[i];
+				specialsString = specialsString + TrackSpecials[i];
 
 			}
 			else
 			{
-				tempSendString = tempSendString + TrackBlocks[i] + ",";
-				tempSendString2 = tempSendString2 + TrackRotations[i] + ",";
-				tempSendString3 = tempSendString3 + TrackTypes[i] + ",";
-				tempSendString4 = tempSendString4 + TrackSpecials[i] + ",";
+				blocksString = blocksString + TrackBlocks[i] + ",";
+				rotationsString = rotationsString + TrackRotations[i] + ",";
+				typesString = typesString + TrackTypes[i] + ",";
+				specialsString = specialsString + TrackSpecials[i] + ",";
 			}
 		}
 
@@ -297,7 +297,7 @@ public class EditorMapData {
         {
             // The slot comes from GameManager.SendTrackValues, not from this object's Slot. If the
             // send fails, the player returns to the main menu.
-            GameManagerBackendHandler.instance.AddTrack(GameManager.SendTrackValues.Slot, tempSendString, tempSendString2, tempSendString3, GameManager.lapTimes, TotalTime, newData, ghostData, tempSendString4, this.TrackValue, this.GetTrackLaps, MapId);
+            GameManagerBackendHandler.instance.AddTrack(GameManager.SendTrackValues.Slot, blocksString, rotationsString, typesString, GameManager.lapTimes, TotalTime, newData, ghostData, specialsString, this.TrackValue, this.GetTrackLaps, MapId);
             QuestManager.instance.Checker.QuestCheck(QuestType.CreateTrack,this.GetTrackType);
         }
         catch (System.Exception e)
