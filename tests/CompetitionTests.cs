@@ -9,7 +9,7 @@ using Store = Server.Store;
 
 namespace Tests
 {
-    /// <summary>Cups, events, their leaderboards, rating a track and the mailbox's results (J10-J13, J19).</summary>
+    /// <summary>Cups, events, their leaderboards, rating a track and the mailbox's results.</summary>
     public class CompetitionTests
     {
         static T Stored<T>(Func<T> read) { lock (Store.Gate) return read(); }

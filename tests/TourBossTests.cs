@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The career map: the tour's tracks raced for tiers, the tour finished or left (J8); the bosses (J9).</summary>
+    /// <summary>The career map: the tour's tracks raced for tiers, the tour finished or left; the bosses.</summary>
     public class TourBossTests
     {
         static global::Server.PlayerState Stored { get { return global::Server.Store.PlayerOf(RaceCentralClient.CurrentPlayer.Id); } }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J4, in a run of its own: publishing fills the slot the editor tests expect empty.</summary>
+    /// <summary>In a run of its own: publishing fills the slot the editor tests expect empty.</summary>
     public class TrackPublishTests
     {
         [Fact]
