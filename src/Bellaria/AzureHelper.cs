@@ -8,14 +8,12 @@ namespace Bellaria {
         // Usage:
         // var url = "api/test" + AzureHelper.QueryBuilder("limit", 10);
         public static string QueryBuilder(string parameter, object value) {
-            string builder = null;
-            StringBuilder stemp = new StringBuilder();
-            stemp.Append("?");
-            stemp.Append(parameter);
-            stemp.Append("=");
-            stemp.Append(value);
-            builder = stemp.ToString();
-            return builder;
+            StringBuilder query = new StringBuilder();
+            query.Append("?");
+            query.Append(parameter);
+            query.Append("=");
+            query.Append(value);
+            return query.ToString();
         }
 
         // Usage:
@@ -26,9 +24,8 @@ namespace Bellaria {
         // string query = AzureHelper.QueryBuilder(arguments);
         // var url = "api/test" + query;
         public static string QueryBuilder<T, Y>(Dictionary<T, Y> dictionary) {
-            string builder;
-            StringBuilder stemp = new StringBuilder();
-            stemp.Append("?");
+            StringBuilder query = new StringBuilder();
+            query.Append("?");
             int count = 0;
 
             // "&" goes only between pairs. An empty dictionary gives "?", and a null value gives
@@ -39,14 +36,13 @@ namespace Bellaria {
                 if (pair.Value != null) {
                     valueString = pair.Value.ToString();
                 }
-                stemp.Append(pair.Key.ToString() + "=" + valueString);
+                query.Append(pair.Key.ToString() + "=" + valueString);
                 if (count < dictionary.Count) {
-                    stemp.Append("&");
+                    query.Append("&");
                 }
             }
 
-            builder = stemp.ToString();
-            return builder;
+            return query.ToString();
         }
 
         public static float CalculateScore(int yesVotes, int noVotes) {
