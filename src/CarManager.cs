@@ -291,7 +291,7 @@ public class CarManager : MonoBehaviour
 		}
 		
 		float diffX = 0, diffY=0,zrotation=0;
-		if (startLineDir.Equals("Right"))
+		if (startLineDir.Equals(RaceCentral.Enums.RIGHT))
 		{
 			// Cars alternate sides of the lane, ±6.5 across, and each pair sits 7 further back.
 			// Places 0 and 1 are both 7 back, places 2 and 3 are 21 back.
@@ -307,7 +307,7 @@ public class CarManager : MonoBehaviour
 			}
 			zrotation = 0;
 		}
-		else if (startLineDir.Equals("Up"))
+		else if (startLineDir.Equals(RaceCentral.Enums.UP))
 		{
 			if (CarsStartPlace % 2 == 0)
 			{
@@ -321,7 +321,7 @@ public class CarManager : MonoBehaviour
 			}
 			zrotation = 90;
 		}
-		else if (startLineDir.Equals("Left"))
+		else if (startLineDir.Equals(RaceCentral.Enums.LEFT))
 		{
 			if (CarsStartPlace % 2 == 0)
 			{
@@ -335,7 +335,7 @@ public class CarManager : MonoBehaviour
 			}
 			zrotation = 180;
 		}
-		else if (startLineDir.Equals("Down"))
+		else if (startLineDir.Equals(RaceCentral.Enums.DOWN))
 		{
 			if (CarsStartPlace % 2 == 0)
 			{
@@ -379,20 +379,20 @@ public class CarManager : MonoBehaviour
 		carbody.transform.SetParent(GameObject.Find("Car").transform);
 		carbody.transform.localPosition = carLoc;
 		float zrotation = 0;
-		if (startLineDir.Equals ("Right")) {
+		if (startLineDir.Equals (RaceCentral.Enums.RIGHT)) {
 			zrotation = 0;
 		}
-		else if (startLineDir.Equals ("Up"))
+		else if (startLineDir.Equals (RaceCentral.Enums.UP))
 		{
 			
 			zrotation = 90;
 		}
-		else if (startLineDir.Equals ("Left"))
+		else if (startLineDir.Equals (RaceCentral.Enums.LEFT))
 		{
 			
 			zrotation = 180;
 		}
-		else if (startLineDir.Equals ("Down"))
+		else if (startLineDir.Equals (RaceCentral.Enums.DOWN))
 		{
 			zrotation = 270;
 		}

@@ -246,7 +246,7 @@ public class TrackManager : MonoBehaviour {
 
         List<int> indexList = new List<int>();
 
-        string starting_kldir = "Right";
+        string startingDirection = Enums.RIGHT;
 
         CalculateGenerateTrackWidth();
 
@@ -299,19 +299,19 @@ public class TrackManager : MonoBehaviour {
 
                     if (rotatesArray[i] == 0)
                     {
-                        starting_kldir = "Right";
+                        startingDirection = Enums.RIGHT;
                     }
                     else if (rotatesArray[i] == 1)
                     {
-                        starting_kldir = "Up";
+                        startingDirection = Enums.UP;
                     }
                     else if (rotatesArray[i] == 2)
                     {
-                        starting_kldir = "Left";
+                        startingDirection = Enums.LEFT;
                     }
                     else if (rotatesArray[i] == 3)
                     {
-                        starting_kldir = "Down";
+                        startingDirection = Enums.DOWN;
                     }
                 }
 
@@ -534,7 +534,7 @@ public class TrackManager : MonoBehaviour {
         {
             // The grid width plus one is passed with the start position and direction so the car
             // can be placed in the right cell.
-            CarManagers[0].setCarsPosition(startingPiecePosInList, starting_kldir, GameObject.Find("GameManager").GetComponent<CarControl>().carBody, gridId, trackgrid + 1, GameManager.selectedCar.HatObj);
+            CarManagers[0].setCarsPosition(startingPiecePosInList, startingDirection, GameObject.Find("GameManager").GetComponent<CarControl>().carBody, gridId, trackgrid + 1, GameManager.selectedCar.HatObj);
         }
         else
         {
@@ -545,7 +545,7 @@ public class TrackManager : MonoBehaviour {
                 var ob = (GameObject.Find("Car1"));
                 CarManagers.Add(ob.GetComponent<CarManager>());
             }
-            CarManagers[0].setCarsPosition(startingPiecePosInList, starting_kldir, GameObject.Find("GameManager").GetComponent<CarControl>().carBody, gridId, trackgrid + 1, GameManager.selectedCar.HatObj);
+            CarManagers[0].setCarsPosition(startingPiecePosInList, startingDirection, GameObject.Find("GameManager").GetComponent<CarControl>().carBody, gridId, trackgrid + 1, GameManager.selectedCar.HatObj);
         }
 
 
