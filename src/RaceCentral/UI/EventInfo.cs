@@ -47,7 +47,7 @@ namespace RaceCentral.UI
                         PodiumLeaderboardItems[i].Player = eventScores[i].Player;
                         PodiumLeaderboardItems[i].NameText.text = PodiumLeaderboardItems[i].Player.Nickname;
                         PodiumLeaderboardItems[i].TimeText.text =
-                            GameManager.FloatToTime(PodiumLeaderboardItems[i].BestLap, "#0:00.00");
+                            GameManager.FloatToTime(PodiumLeaderboardItems[i].BestLap, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
                         PodiumLeaderboardItems[i].AvatarImage.sprite =
                             AvatarManager.instance.GetPlayerAvatar(PodiumLeaderboardItems[i].AvatarCode,
                                 PodiumLeaderboardItems[i].Player.FacebookId,

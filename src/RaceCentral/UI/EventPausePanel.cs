@@ -93,7 +93,7 @@ namespace RaceCentral.UI
             }
             else
             {
-                paramHighscoreItem.TimeText.text = GameManager.FloatToTime(paramHighscoreItem.BestLap, "#0:00.00");
+                paramHighscoreItem.TimeText.text = GameManager.FloatToTime(paramHighscoreItem.BestLap, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
             }
 
             // Even rows lose the background image, giving striped rows.

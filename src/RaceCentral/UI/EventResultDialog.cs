@@ -26,7 +26,7 @@ namespace RaceCentral.UI
             _eventResult = eventResult;
             EventNameText.text = eventResult.Name;
             PositionText.text = eventResult.Position.ToString();
-            TimeText.text = GameManager.FloatToTime(eventResult.Time, "#0:00.00");
+            TimeText.text = GameManager.FloatToTime(eventResult.Time, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
             CoinsText.text = "+" + eventResult.RewardData.Coins;
             ExperienceText.text = "+" + eventResult.RewardData.Experience;
             LeaguePointsText.text = "+" + eventResult.RewardData.LeaguePoints;

@@ -84,7 +84,7 @@ namespace RaceCentral.UI
                     scoreItem.PositionText.text = scoreItem.Position.ToString();
                     scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode, entry.Player.FacebookId, 80, scoreItem.PictureCallback);
 
-                    scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, "#0:00.00");
+                    scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
 
                     // i has already been incremented, so the first row (i = 2) has no background
                     // and rows alternate from there. The player's own row is always highlighted
@@ -188,7 +188,7 @@ namespace RaceCentral.UI
                 scoreItem.PositionText.text = scoreItem.Position.ToString();
                 scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode, entry.Player.FacebookId, 80, scoreItem.PictureCallback);
 
-                scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, "#0:00.00");
+                scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
 
                 if (i % 2 == 0)
                 {
@@ -391,7 +391,7 @@ namespace RaceCentral.UI
                 }
                 else
                 {
-                    timeDifferenceTextfield.text += " -" + GameManager.FloatToTime(Mathf.Abs(difference), "#0:00.00") + "\n";
+                    timeDifferenceTextfield.text += " -" + GameManager.FloatToTime(Mathf.Abs(difference), Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND) + "\n";
                     timeDifferenceTextfield.color = Color.green;
                 }
             }
@@ -404,7 +404,7 @@ namespace RaceCentral.UI
                 }
                 else
                 {
-                    timeDifferenceTextfield.text += " +" + GameManager.FloatToTime(difference, "#0:00.00") + "\n";
+                    timeDifferenceTextfield.text += " +" + GameManager.FloatToTime(difference, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND) + "\n";
                     timeDifferenceTextfield.color = Color.red;
                 }
             }

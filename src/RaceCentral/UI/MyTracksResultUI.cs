@@ -28,27 +28,27 @@ namespace RaceCentral.UI
             {
                 if (sessionBest > playerBest)
                 {
-                    PBTimeField.text = GameManager.FloatToTime(playerBest, "#0:00.00");
+                    PBTimeField.text = GameManager.FloatToTime(playerBest, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
                     var difference = playerBest - sessionBest;
                     SetTimeDifferenceField(difference);
                 }
                 else
                 {
                     SetRecordTimeField(sessionBest, Color.green);
-                    PBTimeField.text = GameManager.FloatToTime(sessionBest, "#0:00.00");
+                    PBTimeField.text = GameManager.FloatToTime(sessionBest, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
                 }
             }
             else
             {
                 SetRecordTimeField(sessionBest, Color.green);
-                PBTimeField.text = PBTimeField.text = GameManager.FloatToTime(sessionBest, "#0:00.00");
+                PBTimeField.text = PBTimeField.text = GameManager.FloatToTime(sessionBest, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
             }
         }
 
         public void SetRecordTimeField(float lapTime, Color paramColor)
         {
             LastTimeField.color = paramColor;
-            LastTimeField.text = GameManager.FloatToTime(lapTime, "#0:00.00");
+            LastTimeField.text = GameManager.FloatToTime(lapTime, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
         }
 
         public void SetTimeDifferenceField(float difference)
