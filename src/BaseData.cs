@@ -24,7 +24,7 @@ public class BaseData
         PurchasedCars = new List<CarData>();
         PurchasedCars.Add(GetDefaultCar());
         // Must match the default car's Code.
-        LastUsedCar = "Rally5";
+        LastUsedCar = RaceCentral.Enums.DEFAULTCAR;
 
         TrackeditorBlocks = new List<TrackBlockData>();
         TrackSlots = new List<TrackSlotData>();
@@ -58,7 +58,7 @@ public class BaseData
     public CarData GetDefaultCar()
     {
         CarData defaultCar = new CarData();
-        defaultCar.Code = "Rally5";
+        defaultCar.Code = RaceCentral.Enums.DEFAULTCAR;
         defaultCar.Skin = "0";
         defaultCar.GripUpgrade = 0;
         defaultCar.TopSpeedUpgrade = 0;

@@ -141,13 +141,13 @@ public class CarManager : MonoBehaviour
 	{
 		// A lap counts only once every checkpoint has been driven; the finished lap is closed
 		// before the next one starts.
-		if (coll.name.Equals("Finishline") && TrackManager.instance.isAllCheckpointsDriven())
+		if (coll.name.Equals(RaceCentral.Enums.FINISHLINE) && TrackManager.instance.isAllCheckpointsDriven())
 		{
 			GameSoundManager.instance.PlayLapSound();
 			GM.FinishLap();
 			GM.StartLap();
 		}
-		if (coll.tag.Equals("checkPoint"))
+		if (coll.tag.Equals(RaceCentral.Enums.CHECKPOINT))
 		{
 			GM.getCheckPoint(coll.gameObject);
 		}

@@ -371,7 +371,7 @@ public class RaceCentralClient : MonoBehaviour
         // or event context.
         CupManager.SelectedCup = null;
         EventManager.ActiveEvent = null;
-        GameManager.LoadScene("MenuScene", false);
+        GameManager.LoadScene(Enums.MENUSCENE, false);
 
         if (UIDialogManager.instance != null)
         {

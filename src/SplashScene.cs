@@ -34,13 +34,13 @@ public class SplashScene: MonoBehaviour
         }
         else
         {
-            GameManager.LoadScene("MenuScene", false);
+            GameManager.LoadScene(RaceCentral.Enums.MENUSCENE, false);
         }
     }
 
     IEnumerator AsyncStart()
     {
-        GameManager.LoadSceneAsync("MenuScene", false);
+        GameManager.LoadSceneAsync(RaceCentral.Enums.MENUSCENE, false);
 
         yield return null;
     }

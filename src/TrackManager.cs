@@ -207,7 +207,7 @@ public class TrackManager : MonoBehaviour {
             CheckPoints[i].SetActive(false);
         }
 
-        GameObject.Find("Finishline").SetActive(false);
+        GameObject.Find(Enums.FINISHLINE).SetActive(false);
     }
 
     /// <summary>
@@ -522,7 +522,7 @@ public class TrackManager : MonoBehaviour {
 
         if (!TrackReady)
         {
-            GameObject[] arr = GameObject.FindGameObjectsWithTag("checkPoint");
+            GameObject[] arr = GameObject.FindGameObjectsWithTag(Enums.CHECKPOINT);
             CheckPoints = new List<GameObject>(arr);
         }
 

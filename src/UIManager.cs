@@ -849,7 +849,7 @@ public class UIManager : BaseUIManager
         GameManager.PreviousWindow = GameManager.CurrentWindow;
         GameManager.CurrentWindow = Window.TrackEditor;
         // An id of "-1" marks the editor session as not tied to any listed track.
-        GameManager.CurrentTrackId = "-1";
+        GameManager.CurrentTrackId = RaceCentral.Enums.DEFAULT_TEST_TRACK_NUM;
 
         GameManager.SendTrackValues.SetMapData(trackSlot.CurrentSlot, trackSlot.CurrentMapData, trackSlot.CurrentMyTrack);
 

@@ -408,8 +408,8 @@ namespace RaceCentral.System
 
                     // The audio and HUD settings are read before DeleteAll and written back
                     // afterwards, so the restore keeps them.
-                    var sfxSetting = PlayerPrefs.GetString("SFX_ENABLED", "TRUE");
-                    var musicSetting = PlayerPrefs.GetString("MUSIC_ENABLED", "TRUE");
+                    var sfxSetting = PlayerPrefs.GetString(Constants.SFX_ENABLED, "TRUE");
+                    var musicSetting = PlayerPrefs.GetString(Constants.MUSIC_ENABLED, "TRUE");
                     var dashboardSetting = PlayerPrefs.GetString("DASHBOARD_ENABLED", "TRUE");
                     var arrowsSetting = PlayerPrefs.GetString("ARROWS_ENABLED", "TRUE");
                     var ghostSetting = PlayerPrefs.GetString("EVENT_GHOSTS_ENABLED", "TRUE");                    
@@ -430,8 +430,8 @@ namespace RaceCentral.System
                     PlayerPrefs.SetInt("ConnectedToServices", 1);
                     PlayerPrefs.SetString("GAME_DATA", gameDataString);
                     PlayerPrefs.SetInt("CLIENT_BUNDLE_VERSION_KEY", 3052);
-                    PlayerPrefs.SetString("SFX_ENABLED", sfxSetting);
-                    PlayerPrefs.SetString("MUSIC_ENABLED", musicSetting);
+                    PlayerPrefs.SetString(Constants.SFX_ENABLED, sfxSetting);
+                    PlayerPrefs.SetString(Constants.MUSIC_ENABLED, musicSetting);
                     PlayerPrefs.SetString("DASHBOARD_ENABLED", dashboardSetting);
                     PlayerPrefs.SetString("ARROWS_ENABLED", arrowsSetting);
                     PlayerPrefs.SetString("EVENT_GHOSTS_ENABLED", ghostSetting);
