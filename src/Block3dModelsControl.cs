@@ -87,12 +87,12 @@ public class Block3dModelsControl : MonoBehaviour {
 	public int GetBlockStart2x2 ( int paramRotation, int paramBlockname, int paramBlocknum ) {
 		int startPlace = 0;
 		if ( ( paramRotation - paramBlockname == 2 ) || ( ( paramBlockname - paramRotation ) == 2 ) ) {
-			startPlace = paramBlocknum - 14;
+			startPlace = paramBlocknum - Constants.GRIDSIZEMAX;
 			startPlace--;
 		} else if ( paramRotation == paramBlockname ) {
 			startPlace = paramBlocknum;
 		} else if ( ( paramRotation - 1 == paramBlockname ) || ( paramRotation == 0 && paramBlockname == 3 ) ) {
-			startPlace = paramBlocknum - 14;
+			startPlace = paramBlocknum - Constants.GRIDSIZEMAX;
 		} else if ( ( paramRotation + 1 == paramBlockname ) || ( paramRotation == 3 && paramBlockname == 0 ) ) {
 			startPlace = paramBlocknum - 1;
 		} else {

@@ -105,8 +105,8 @@ public class MapPreviewManager : MonoBehaviour {
 
                     trackBlocks[i] = blocks[0].name;
                     trackBlocks[i + 1] = blocks[1].name;
-                    trackBlocks[i + 14 + 1] = blocks[2].name;
-                    trackBlocks[i + 14] = blocks[3].name;
+                    trackBlocks[i + Constants.GRIDSIZEMAX + 1] = blocks[2].name;
+                    trackBlocks[i + Constants.GRIDSIZEMAX] = blocks[3].name;
                 }
             }
 
@@ -114,7 +114,7 @@ public class MapPreviewManager : MonoBehaviour {
             // offSetColl 3, it starts at 31.
             for (int i = 0; i < trackBlocks.Length; i++) {
                 if (i == 0) {
-                    i = 14 * offSetRow;
+                    i = Constants.GRIDSIZEMAX * offSetRow;
                     i += offSetColl;
                     coll += offSetColl;
                     row += offSetRow;
@@ -214,7 +214,7 @@ public class MapPreviewManager : MonoBehaviour {
                 if (coll >= collLength + offSetColl) {
                     coll = offSetColl;
                     row += 1;
-                    i = AiUtil.Get1DCoordinate(coll, row, 14);
+                    i = AiUtil.Get1DCoordinate(coll, row, Constants.GRIDSIZEMAX);
                 }
 
                 //Upper row
@@ -253,8 +253,8 @@ public class MapPreviewManager : MonoBehaviour {
             rowLength = collLength;
         else
             collLength = rowLength;
-        if (offSetColl + collLength > 14)
-            offSetColl = 14 - collLength;
+        if (offSetColl + collLength > Constants.GRIDSIZEMAX)
+            offSetColl = Constants.GRIDSIZEMAX - collLength;
     }
 
     /// <summary>
@@ -262,20 +262,20 @@ public class MapPreviewManager : MonoBehaviour {
     /// cell qualifies, the lengths come out as -13 (0 - 14 + 1).
     /// </summary>
     void CalculateGenerateTrackWidth() {
-        int RowStart = 14;
-        int CollStart = 14;
+        int RowStart = Constants.GRIDSIZEMAX;
+        int CollStart = Constants.GRIDSIZEMAX;
         int RowEnd = 0;
         int CollEnd = 0;
         for (int i = 0; i < trackBlocks.Length; i++) {
             if (int.Parse(trackBlocks[i]) != ((int) RaceCentral.Enums.Blocks.Empty) && int.Parse(trackBlocks[i]) != ((int) RaceCentral.Enums.Blocks.Standard) && int.Parse(trackBlocksType[i]) != 2) {
-                if (i / 14 < RowStart)
-                    RowStart = i / 14;
-                if (i % 14 < CollStart)
-                    CollStart = i % 14;
-                if (i / 14 > RowEnd)
-                    RowEnd = i / 14;
-                if (i % 14 > CollEnd)
-                    CollEnd = i % 14;
+                if (i / Constants.GRIDSIZEMAX < RowStart)
+                    RowStart = i / Constants.GRIDSIZEMAX;
+                if (i % Constants.GRIDSIZEMAX < CollStart)
+                    CollStart = i % Constants.GRIDSIZEMAX;
+                if (i / Constants.GRIDSIZEMAX > RowEnd)
+                    RowEnd = i / Constants.GRIDSIZEMAX;
+                if (i % Constants.GRIDSIZEMAX > CollEnd)
+                    CollEnd = i % Constants.GRIDSIZEMAX;
             }
         }
         this.rowLength = RowEnd - RowStart + 1;
@@ -289,8 +289,8 @@ public class MapPreviewManager : MonoBehaviour {
     /// cells, and those types are read from the last preview's trackBlocksType, not from paramData.
     /// </summary>
     int GetMapSize(MapData paramData, bool IgnoreDecorations = true) {
-        int RowStart = 14;
-        int CollStart = 14;
+        int RowStart = Constants.GRIDSIZEMAX;
+        int CollStart = Constants.GRIDSIZEMAX;
         int RowEnd = 0;
         int CollEnd = 0;
         int retLenght, retWidth;
@@ -300,25 +300,25 @@ public class MapPreviewManager : MonoBehaviour {
         for (int i = 0; i < trackBlocksLoad.Length; i++) {
             if (IgnoreDecorations) {
                 if (int.Parse(trackBlocksLoad[i]) != ((int) RaceCentral.Enums.Blocks.Empty) && int.Parse(trackBlocksLoad[i]) != ((int) RaceCentral.Enums.Blocks.Standard) && int.Parse(trackBlocksType[i]) != 2) {
-                    if (i / 14 < RowStart)
-                        RowStart = i / 14;
-                    if (i % 14 < CollStart)
-                        CollStart = i % 14;
-                    if (i / 14 > RowEnd)
-                        RowEnd = i / 14;
-                    if (i % 14 > CollEnd)
-                        CollEnd = i % 14;
+                    if (i / Constants.GRIDSIZEMAX < RowStart)
+                        RowStart = i / Constants.GRIDSIZEMAX;
+                    if (i % Constants.GRIDSIZEMAX < CollStart)
+                        CollStart = i % Constants.GRIDSIZEMAX;
+                    if (i / Constants.GRIDSIZEMAX > RowEnd)
+                        RowEnd = i / Constants.GRIDSIZEMAX;
+                    if (i % Constants.GRIDSIZEMAX > CollEnd)
+                        CollEnd = i % Constants.GRIDSIZEMAX;
                 }
             } else {
                 if (int.Parse(trackBlocksLoad[i]) != ((int) RaceCentral.Enums.Blocks.Empty) && int.Parse(trackBlocksLoad[i]) != ((int) RaceCentral.Enums.Blocks.Standard)) {
-                    if (i / 14 < RowStart)
-                        RowStart = i / 14;
-                    if (i % 14 < CollStart)
-                        CollStart = i % 14;
-                    if (i / 14 > RowEnd)
-                        RowEnd = i / 14;
-                    if (i % 14 > CollEnd)
-                        CollEnd = i % 14;
+                    if (i / Constants.GRIDSIZEMAX < RowStart)
+                        RowStart = i / Constants.GRIDSIZEMAX;
+                    if (i % Constants.GRIDSIZEMAX < CollStart)
+                        CollStart = i % Constants.GRIDSIZEMAX;
+                    if (i / Constants.GRIDSIZEMAX > RowEnd)
+                        RowEnd = i / Constants.GRIDSIZEMAX;
+                    if (i % Constants.GRIDSIZEMAX > CollEnd)
+                        CollEnd = i % Constants.GRIDSIZEMAX;
                 }
             }
         }

@@ -1356,8 +1356,8 @@ public static class PlayerProgression
 
                 paramTrack[i] = 18;
                 paramTrack[i + 1] = 18;
-                paramTrack[i + 14] = 18;
-                paramTrack[i + 14 + 1] = 18;
+                paramTrack[i + Constants.GRIDSIZEMAX] = 18;
+                paramTrack[i + Constants.GRIDSIZEMAX + 1] = 18;
             }
         }
     }

@@ -97,9 +97,9 @@ public class TrackManager : MonoBehaviour {
     /// Start at the far edge (14) so CalculateGenerateTrackWidth can only lower these to the first
     /// used row and column. The end values start at 0 and can only rise.
     /// </summary>
-    private int trackstartY = 14;
+    private int trackstartY = Constants.GRIDSIZEMAX;
 
-    private int trackstartX = 14;
+    private int trackstartX = Constants.GRIDSIZEMAX;
 
     /// <summary>
     /// Must unsubscribe exactly the handlers that SetCarManagerEffects added for the same
@@ -276,7 +276,7 @@ public class TrackManager : MonoBehaviour {
         int blocksX = 0;
         int blocksY = 0;
 
-        int[,] testArray = AiUtil.Reshape1DTo2D(blockNumbers, 14, 14, ref blocksX, ref blocksY);
+        int[,] testArray = AiUtil.Reshape1DTo2D(blockNumbers, Constants.GRIDSIZEMAX, Constants.GRIDSIZEMAX, ref blocksX, ref blocksY);
 
         int GridPos = 0;
 
@@ -285,7 +285,7 @@ public class TrackManager : MonoBehaviour {
             
             // Only cells within a two-cell margin of the track bounds are built. For bounds 3..8
             // on both axes, rows and columns 1..10 are included.
-            if (i/14 >= trackstartY-2 && i%14 >= trackstartX-2 && i/14 <= trackendY+2 && i%14 <= trackendX+2)
+            if (i/Constants.GRIDSIZEMAX >= trackstartY-2 && i%Constants.GRIDSIZEMAX >= trackstartX-2 && i/Constants.GRIDSIZEMAX <= trackendY+2 && i%Constants.GRIDSIZEMAX <= trackendX+2)
             { 
 
                 quat = RotationToQuaternion(rotatesArray[i]);
@@ -358,9 +358,9 @@ public class TrackManager : MonoBehaviour {
                                 {
                                     // Writes to i+14 and i+1; a 2x2 piece on the last row or
                                     // column would index past the array.
-                                    blockNumbers[i + x + (y * 14)] = 0;
-                                    rotatesArray[i + x + (y * 14)] = 0;
-                                    blockTypes[i + x + (y * 14)] = 0;
+                                    blockNumbers[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    rotatesArray[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    blockTypes[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
                                 }
 
                             }
@@ -368,9 +368,9 @@ public class TrackManager : MonoBehaviour {
                             {
                                 if (!(y == 1 && x == 0))
                                 {
-                                    blockNumbers[i + x + (y * 14)] = 0;
-                                    rotatesArray[i + x + (y * 14)] = 0;
-                                    blockTypes[i + x + (y * 14)] = 0;
+                                    blockNumbers[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    rotatesArray[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    blockTypes[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
                                 }
 
                             }
@@ -378,9 +378,9 @@ public class TrackManager : MonoBehaviour {
                             {
                                 if (!(y == 1 && x == 1))
                                 {
-                                    blockNumbers[i + x + (y * 14)] = 0;
-                                    rotatesArray[i + x + (y * 14)] = 0;
-                                    blockTypes[i + x + (y * 14)] = 0;
+                                    blockNumbers[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    rotatesArray[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    blockTypes[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
                                 }
 
                             }
@@ -388,14 +388,14 @@ public class TrackManager : MonoBehaviour {
                             {
                                 if (!(y == 0 && x == 1))
                                 {
-                                    blockNumbers[i + x + (y * 14)] = 0;
-                                    rotatesArray[i + x + (y * 14)] = 0;
-                                    blockTypes[i + x + (y * 14)] = 0;
+                                    blockNumbers[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    rotatesArray[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
+                                    blockTypes[i + x + (y * Constants.GRIDSIZEMAX)] = 0;
                                 }
 
                             }
 
-                            int index = i + x + (y * 14);
+                            int index = i + x + (y * Constants.GRIDSIZEMAX);
                             indexList.Add(index);
                         }
                     }
@@ -436,7 +436,7 @@ public class TrackManager : MonoBehaviour {
 
                                         for (int x = 0; x < Enums.BLOCK2X2[1]; x++)
                                         {
-                                            int index = i + x + (14 * y);
+                                            int index = i + x + (Constants.GRIDSIZEMAX * y);
                                             tc.AddPiece(tile, (int)pos.x + x, (int)pos.y + y, GameManager.Track[index], GameManager.Track_rotates[i], blockTypes[i], blockType, i, 0);
                                         }
                                     }
@@ -448,7 +448,7 @@ public class TrackManager : MonoBehaviour {
 
                                         for (int x = 0; x < Enums.BLOCK2X2[1]; x++)
                                         {
-                                            int index = i + x - (14 * y);
+                                            int index = i + x - (Constants.GRIDSIZEMAX * y);
                                             tc.AddPiece(tile, (int)pos.x + x, (int)pos.y - y, GameManager.Track[index], GameManager.Track_rotates[i], blockTypes[i], blockType, i, 0);
                                         }
                                     }
@@ -460,7 +460,7 @@ public class TrackManager : MonoBehaviour {
 
                                         for (int x = 0; x < Enums.BLOCK2X2[1]; x++)
                                         {
-                                            int index = i - x - (14 * y);
+                                            int index = i - x - (Constants.GRIDSIZEMAX * y);
                                             tc.AddPiece(tile, (int)pos.x - x, (int)pos.y - y, GameManager.Track[index], GameManager.Track_rotates[i], blockTypes[i], blockType, i, 0);
                                         }
                                     }
@@ -472,7 +472,7 @@ public class TrackManager : MonoBehaviour {
 
                                         for (int x = 0; x < Enums.BLOCK2X2[1]; x++)
                                         {
-                                            int index = i - x + (14 * y);
+                                            int index = i - x + (Constants.GRIDSIZEMAX * y);
                                             tc.AddPiece(tile, (int)pos.x - x, (int)pos.y + y, GameManager.Track[index], GameManager.Track_rotates[i], blockTypes[i], blockType, i, 0);
                                         }
                                     }
@@ -566,23 +566,23 @@ public class TrackManager : MonoBehaviour {
            
             if (GameManager.Track[i] != 0 && GameManager.Track[i] != 18 && GameManager.Track_Block_Type[i] != 2)
             {
-                if (i/14 < trackstartY)
+                if (i/Constants.GRIDSIZEMAX < trackstartY)
                 {
-                    trackstartY = i/14;
+                    trackstartY = i/Constants.GRIDSIZEMAX;
                 }
-                if(i%14 < trackstartX)
+                if(i%Constants.GRIDSIZEMAX < trackstartX)
                 {
-                    trackstartX = i%14;
+                    trackstartX = i%Constants.GRIDSIZEMAX;
                 }
                 
 
-                if (i / 14 > trackendY)
+                if (i / Constants.GRIDSIZEMAX > trackendY)
                 {
-                    trackendY = i / 14;
+                    trackendY = i / Constants.GRIDSIZEMAX;
                 }
-                if (i %14 > trackendX)
+                if (i %Constants.GRIDSIZEMAX > trackendX)
                 {
-                    trackendX = i %14;
+                    trackendX = i %Constants.GRIDSIZEMAX;
                 }
             }
         }  

@@ -598,7 +598,7 @@ public class trackChecker : MonoBehaviour
         // trackBlocks is a row-major grid 14 cells wide, so i / 14 is the row and i % 14 the
         // column. startIt and stopIt track the smallest row and column, y and x the largest.
         // trackBlocksType must be at least as long as trackBlocks.
-        int startIt = 14, stopIt = 14;
+        int startIt = Constants.GRIDSIZEMAX, stopIt = Constants.GRIDSIZEMAX;
         int y = 0, x = 0;
 
         for (int i = 0; i < trackBlocks.Length; ++i)
@@ -606,17 +606,17 @@ public class trackChecker : MonoBehaviour
             // skip these blocks
             if (trackBlocks[i] != 0 && trackBlocks[i] != 18 && trackBlocksType[i] != 2)
             {
-                if (i / 14 < startIt)
-                    startIt = i / 14;
+                if (i / Constants.GRIDSIZEMAX < startIt)
+                    startIt = i / Constants.GRIDSIZEMAX;
 
-                if (i % 14 < stopIt)
-                    stopIt = i % 14;
+                if (i % Constants.GRIDSIZEMAX < stopIt)
+                    stopIt = i % Constants.GRIDSIZEMAX;
 
-                if (i / 14 > y)
-                    y = i / 14;
+                if (i / Constants.GRIDSIZEMAX > y)
+                    y = i / Constants.GRIDSIZEMAX;
 
-                if (i % 14 > x)
-                    x = i % 14;
+                if (i % Constants.GRIDSIZEMAX > x)
+                    x = i % Constants.GRIDSIZEMAX;
             }
         }
 

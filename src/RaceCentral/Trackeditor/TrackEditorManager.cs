@@ -32,13 +32,13 @@ namespace RaceCentral.Trackeditor
         }
 
         [HideInInspector]
-        public int[] track = new int[14 * 14];
+        public int[] track = new int[Constants.GRIDSIZEMAX * Constants.GRIDSIZEMAX];
         [HideInInspector]
-        public int[] track_rotate = new int[14 * 14];
+        public int[] track_rotate = new int[Constants.GRIDSIZEMAX * Constants.GRIDSIZEMAX];
         [HideInInspector]
-        public int[] track_block_type = new int[14 * 14];
+        public int[] track_block_type = new int[Constants.GRIDSIZEMAX * Constants.GRIDSIZEMAX];
         [HideInInspector]
-        public int[] track_block_Specials = new int[14 * 14];
+        public int[] track_block_Specials = new int[Constants.GRIDSIZEMAX * Constants.GRIDSIZEMAX];
 
         [HideInInspector]
         public int selectedBlock = -1;
@@ -222,7 +222,7 @@ namespace RaceCentral.Trackeditor
                     block.GetComponent<TrackEditor_selectBlockControl>().setRotate(0);
                 }
 
-                if (currentcount == 14)
+                if (currentcount == Constants.GRIDSIZEMAX)
                 {
                     currentrowlevel++;
                     currentcount = 0;
@@ -495,7 +495,7 @@ namespace RaceCentral.Trackeditor
                             // Quarters of a 2x2 piece sit at start, start + 1, start + 14 and
                             // start + 15, one row being 14 cells; for start 30 that is 30, 31, 44
                             // and 45.
-                            track_rotate[startBlockPlace + j + i * 14] = selectedBlock_rotate;
+                            track_rotate[startBlockPlace + j + i * Constants.GRIDSIZEMAX] = selectedBlock_rotate;
                         }
                     }
                     PlaceBlocksInGrid(startBlockPlace, track[startBlockPlace], selectedBlock_rotate, Enums.TrackBlockCategory.Gravel.GetHashCode());
@@ -538,7 +538,7 @@ namespace RaceCentral.Trackeditor
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            track_rotate[startBlockPlace + j + i * 14] = selectedBlock_rotate;
+                            track_rotate[startBlockPlace + j + i * Constants.GRIDSIZEMAX] = selectedBlock_rotate;
                         }
                     }
                     PlaceBlocksInGrid(startBlockPlace, track[startBlockPlace], selectedBlock_rotate, Enums.TrackBlockCategory.Asphalt.GetHashCode());
@@ -581,7 +581,7 @@ namespace RaceCentral.Trackeditor
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            track_rotate[startBlockPlace + j + i * 14] = selectedBlock_rotate;
+                            track_rotate[startBlockPlace + j + i * Constants.GRIDSIZEMAX] = selectedBlock_rotate;
                         }
                     }
                     PlaceBlocksInGrid(startBlockPlace, track[startBlockPlace], selectedBlock_rotate, Enums.TrackBlockCategory.Graveyard.GetHashCode());
@@ -624,7 +624,7 @@ namespace RaceCentral.Trackeditor
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            track_rotate[startBlockPlace + j + i * 14] = selectedBlock_rotate;
+                            track_rotate[startBlockPlace + j + i * Constants.GRIDSIZEMAX] = selectedBlock_rotate;
                         }
                     }
                     PlaceBlocksInGrid(startBlockPlace, track[startBlockPlace], selectedBlock_rotate, Enums.TrackBlockCategory.Winter.GetHashCode());
@@ -725,9 +725,9 @@ namespace RaceCentral.Trackeditor
                                     {
                                         if (GameObject.Find("Grid/" + (gridPlace + 1).ToString()).GetComponent<DragSlot>().Active)
                                         {
-                                            if (GameObject.Find("Grid/" + (gridPlace + 14).ToString()).GetComponent<DragSlot>().Active)
+                                            if (GameObject.Find("Grid/" + (gridPlace + Constants.GRIDSIZEMAX).ToString()).GetComponent<DragSlot>().Active)
                                             {
-                                                if (GameObject.Find("Grid/" + (gridPlace + 14 + 1).ToString()).GetComponent<DragSlot>().Active)
+                                                if (GameObject.Find("Grid/" + (gridPlace + Constants.GRIDSIZEMAX + 1).ToString()).GetComponent<DragSlot>().Active)
                                                 {
                                                     PlaceSucces = true;
                                                     Set2x2BlockPlace(selectedBlock_size, gridPlace, selectedBlock_rotate,  selectedBlock, selectedBlock_type, paramRotation);
@@ -750,10 +750,10 @@ namespace RaceCentral.Trackeditor
                                     {
                                         for (int i = 0; i < selectedBlock_size[Enums.BLOCKSIZE.WIDTH.GetHashCode()]; i++)
                                         {
-                                            track[gridPlace + i + j * 14] = selectedBlock;
-                                            track_rotate[gridPlace + i + j * 14] = selectedBlock_rotate;
-                                            track_block_type[gridPlace + i + j * 14] = selectedBlock_type;
-                                            TrackGrid.GetComponent<TrackEditorPuffEffect>().EffectPositions.Add(GameObject.Find("Grid/" + (gridPlace + i + j * 14).ToString()).transform.position);
+                                            track[gridPlace + i + j * Constants.GRIDSIZEMAX] = selectedBlock;
+                                            track_rotate[gridPlace + i + j * Constants.GRIDSIZEMAX] = selectedBlock_rotate;
+                                            track_block_type[gridPlace + i + j * Constants.GRIDSIZEMAX] = selectedBlock_type;
+                                            TrackGrid.GetComponent<TrackEditorPuffEffect>().EffectPositions.Add(GameObject.Find("Grid/" + (gridPlace + i + j * Constants.GRIDSIZEMAX).ToString()).transform.position);
                                         }
                                     }
                                 }
@@ -805,7 +805,7 @@ namespace RaceCentral.Trackeditor
 
                 if (gridLevel % 2 == 0)
                 {
-                    int blockStart = paramGridPlace + (i - gridLevel * paramBlock_size[Enums.BLOCKSIZE.WIDTH.GetHashCode()]) + gridLevel * 14;
+                    int blockStart = paramGridPlace + (i - gridLevel * paramBlock_size[Enums.BLOCKSIZE.WIDTH.GetHashCode()]) + gridLevel * Constants.GRIDSIZEMAX;
                     TrackGrid.GetComponent<TrackEditorPuffEffect>().EffectPositions.Add(GameObject.Find("Grid/" + blockStart.ToString()).transform.position);
                     // paramDestroy is false when redrawing from the stored arrays, since
                     // destroying there would refund blocks and clear the data that is being drawn.
@@ -832,7 +832,7 @@ namespace RaceCentral.Trackeditor
                 {
                     // For an odd row, gridLevel * width - i + 1 runs backwards: with width 2,
                     // gridLevel 1 and i = 2 gives offset 1, i = 3 gives 0, each plus 14.
-                    int blockStart2 = paramGridPlace + (gridLevel * paramBlock_size[Enums.BLOCKSIZE.WIDTH.GetHashCode()] - i + 1) + gridLevel * 14;
+                    int blockStart2 = paramGridPlace + (gridLevel * paramBlock_size[Enums.BLOCKSIZE.WIDTH.GetHashCode()] - i + 1) + gridLevel * Constants.GRIDSIZEMAX;
                     TrackGrid.GetComponent<TrackEditorPuffEffect>().EffectPositions.Add(GameObject.Find("Grid/" + blockStart2.ToString()).transform.position);
                     if (paramDestroy)
                     {
@@ -882,11 +882,11 @@ namespace RaceCentral.Trackeditor
                 {
                     for (int i = 0; i < Enums.BLOCK2X2[1]; i++)
                     {
-                        track[startBlockPlace + i + j * 14] = 18;
-                        track_rotate[startBlockPlace + i + j * 14] = 0;
+                        track[startBlockPlace + i + j * Constants.GRIDSIZEMAX] = 18;
+                        track_rotate[startBlockPlace + i + j * Constants.GRIDSIZEMAX] = 0;
                         // Cleared cells keep the given category rather than the removed block's
                         // category, so the theme of the emptied cells follows paramType.
-                        track_block_type[startBlockPlace + i + j * 14] = paramType;
+                        track_block_type[startBlockPlace + i + j * Constants.GRIDSIZEMAX] = paramType;
                     }
                 }
                 for (int i = 0; i < Enums.BLOCK2X2[0] * Enums.BLOCK2X2[1]; i++)
@@ -894,7 +894,7 @@ namespace RaceCentral.Trackeditor
                     gridLevel = i / 2;
                     if (gridLevel % 2 == 0)
                     {
-                        startBlockAdd = startBlockPlace + (i - gridLevel * 2) + gridLevel * 14;
+                        startBlockAdd = startBlockPlace + (i - gridLevel * 2) + gridLevel * Constants.GRIDSIZEMAX;
                         GameObject.Find("Grid/" + startBlockAdd.ToString()).GetComponent<TrackEditor_selectBlockControl>().setRotate(0);
                         GameObject.Find("Grid/" + startBlockAdd.ToString() + "/Sprite").GetComponent<Transform>().rotation = new Quaternion(0, 0, 0, 0);
                         GameObject.Find("Grid/" + startBlockAdd.ToString()).GetComponent<TrackEditor_selectBlockControl>().setSize(new int[]{1,1});
@@ -904,7 +904,7 @@ namespace RaceCentral.Trackeditor
                     }
                     else
                     {
-                        startBlockAdd = startBlockPlace + (gridLevel * 2 - i + 1) + gridLevel * 14;
+                        startBlockAdd = startBlockPlace + (gridLevel * 2 - i + 1) + gridLevel * Constants.GRIDSIZEMAX;
                         GameObject.Find("Grid/" + startBlockAdd.ToString()).GetComponent<TrackEditor_selectBlockControl>().setRotate(0);
                         GameObject.Find("Grid/" + startBlockAdd.ToString() + "/Sprite").GetComponent<Transform>().rotation = new Quaternion(0, 0, 0, 0);
                         GameObject.Find("Grid/" + startBlockAdd.ToString()).GetComponent<TrackEditor_selectBlockControl>().setSize(new int[]{1,1});
@@ -1185,8 +1185,8 @@ namespace RaceCentral.Trackeditor
                 {
                     BlocksSkip.Add(i);
                     BlocksSkip.Add(i + 1);
-                    BlocksSkip.Add(i + 14);
-                    BlocksSkip.Add(i + 14 + 1);
+                    BlocksSkip.Add(i + Constants.GRIDSIZEMAX);
+                    BlocksSkip.Add(i + Constants.GRIDSIZEMAX + 1);
                 }
             }
 
@@ -1223,8 +1223,8 @@ namespace RaceCentral.Trackeditor
                         if (Enums.Blocks2x2.Contains(track[i]))
                         {
                             track[i + 1] = 18;
-                            track[i + 14] = 18;
-                            track[i + 14 + 1] = 18;
+                            track[i + Constants.GRIDSIZEMAX] = 18;
+                            track[i + Constants.GRIDSIZEMAX + 1] = 18;
                         }
                         track[i] = 18;
                         block.GetComponent<DragSlot>().Active = false;
@@ -1238,8 +1238,8 @@ namespace RaceCentral.Trackeditor
                         if (Enums.Blocks2x2.Contains(track[i]))
                         {
                             track[i + 1] = 18;
-                            track[i + 14] = 18;
-                            track[i + 14 + 1] = 18;
+                            track[i + Constants.GRIDSIZEMAX] = 18;
+                            track[i + Constants.GRIDSIZEMAX + 1] = 18;
                         }
                         track[i] = 18;
                         block.GetComponent<DragSlot>().Active = true;
@@ -1344,11 +1344,11 @@ namespace RaceCentral.Trackeditor
                             blocksDone.Add(i + 1);
                             track_block_type[i + 1] = selectedBlock_type;
 
-                            blocksDone.Add(i + 14);
-                            track_block_type[i + 14] = selectedBlock_type;
+                            blocksDone.Add(i + Constants.GRIDSIZEMAX);
+                            track_block_type[i + Constants.GRIDSIZEMAX] = selectedBlock_type;
 
-                            blocksDone.Add(i + 14 + 1);
-                            track_block_type[i + 14 + 1] = selectedBlock_type;
+                            blocksDone.Add(i + Constants.GRIDSIZEMAX + 1);
+                            track_block_type[i + Constants.GRIDSIZEMAX + 1] = selectedBlock_type;
                         }
                     }
                 }
@@ -1425,13 +1425,13 @@ namespace RaceCentral.Trackeditor
             trackChecker.instance.EmptyLists();
             for (int GridX = 0; GridX < Constants.GRIDSIZEMAX; GridX++)
             {
-                for (int GridY = 0; GridY < 14; GridY++)
+                for (int GridY = 0; GridY < Constants.GRIDSIZEMAX; GridY++)
                 {
-                    if (GameObject.Find("Grid/" + (GridX * 14 + GridY).ToString()) != null)
+                    if (GameObject.Find("Grid/" + (GridX * Constants.GRIDSIZEMAX + GridY).ToString()) != null)
                     {
-                        GameObject block = GameObject.Find("Grid/" + (GridX * 14 + GridY).ToString());
+                        GameObject block = GameObject.Find("Grid/" + (GridX * Constants.GRIDSIZEMAX + GridY).ToString());
 
-                        int GridPlace = GridX * 14 + GridY;
+                        int GridPlace = GridX * Constants.GRIDSIZEMAX + GridY;
                         if (track_block_type[GridPlace] != Enums.TrackBlockCategory.Decoration.GetHashCode())
                         {
                             // Only cells inside the largest possible level area are passed to the
@@ -1619,8 +1619,8 @@ namespace RaceCentral.Trackeditor
         private void ShowDecorationArea()
         {
             // Starting min at 14 and max at 0 lets the first occupied cell set both bounds.
-            int minX = 14;
-            int minY = 14;
+            int minX = Constants.GRIDSIZEMAX;
+            int minY = Constants.GRIDSIZEMAX;
             int maxX = 0;
             int maxY = 0;
 
@@ -1631,21 +1631,21 @@ namespace RaceCentral.Trackeditor
                 // ignored.
                 if (track[i] != 0 && track[i] != 18 && track_block_type[i] != Enums.TrackBlockCategory.Decoration.GetHashCode())
                 {
-                    if (i / 14 < minX)
+                    if (i / Constants.GRIDSIZEMAX < minX)
                     {
-                        minX = i / 14;
+                        minX = i / Constants.GRIDSIZEMAX;
                     }
-                    if (i % 14 < minY)
+                    if (i % Constants.GRIDSIZEMAX < minY)
                     {
-                        minY = i % 14;
+                        minY = i % Constants.GRIDSIZEMAX;
                     }
-                    if (i / 14 > maxX)
+                    if (i / Constants.GRIDSIZEMAX > maxX)
                     {
-                        maxX = i / 14;
+                        maxX = i / Constants.GRIDSIZEMAX;
                     }
-                    if (i % 14 > maxY)
+                    if (i % Constants.GRIDSIZEMAX > maxY)
                     {
-                        maxY = i % 14;
+                        maxY = i % Constants.GRIDSIZEMAX;
                     }
                 }
             }
@@ -1659,8 +1659,8 @@ namespace RaceCentral.Trackeditor
                     // Decoration may go only within GRIDOFFSETSTART cells of the track's bounding
                     // box, and never onto a cell that already holds track. With no track, minX
                     // stays 14 and maxX 0, so no slot becomes active.
-                    if (i / 14 >= minX - Constants.GRIDOFFSETSTART && i % 14 >= minY - Constants.GRIDOFFSETSTART &&
-                    i / 14 <= maxX + Constants.GRIDOFFSETSTART && i % 14 <= maxY + Constants.GRIDOFFSETSTART)
+                    if (i / Constants.GRIDSIZEMAX >= minX - Constants.GRIDOFFSETSTART && i % Constants.GRIDSIZEMAX >= minY - Constants.GRIDOFFSETSTART &&
+                    i / Constants.GRIDSIZEMAX <= maxX + Constants.GRIDOFFSETSTART && i % Constants.GRIDSIZEMAX <= maxY + Constants.GRIDOFFSETSTART)
                     {
                         if (track[i] == 0 || track[i] == 18 || track_block_type[i] == Enums.TrackBlockCategory.Decoration.GetHashCode())
                         {
