@@ -113,7 +113,7 @@ public class AiManager : MonoBehaviour
             {
                 count2x2++;
             }
-            else if (_track[i].PieceType != 18 && _track[i].PieceType != 0 && _track[i].PieceStyle != 2)
+            else if (_track[i].PieceType != Enums.DEFAULT_BACKGROUND_BLOCK1 && _track[i].PieceType != 0 && _track[i].PieceStyle != 2)
             {
                 neededLoop++;
             }

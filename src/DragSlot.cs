@@ -59,7 +59,7 @@ public class DragSlot : MonoBehaviour {
 			}
 			// The pickup only starts when the press was held long enough, the grid is not
 			// scrolling, the cell does not hold block 18 and the pointer is still on this cell.
-			if (pressDownTime + DRAG_TIME < Time.time && !RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != 18 &&  TEM.MouseOverObj == gameObject ) {
+			if (pressDownTime + DRAG_TIME < Time.time && !RaceCentral.Trackeditor.TrackEditorManager.instance.ScrollingGrid && CurrentBlockInSlot != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1 &&  TEM.MouseOverObj == gameObject ) {
 				DragingBlock = CurrentBlockInSlot;
 				TEM.SlotSelectRotation = gameObject.transform.GetChild (0).rotation;
 				DragBlockType = TEM.track_block_type [int.Parse (name)];

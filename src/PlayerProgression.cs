@@ -1346,7 +1346,7 @@ public static class PlayerProgression
     {
         for (int i = 0; i < paramTrack.Length; i++)
         {
-            if(paramTrack[i] != 18 && !RaceCentral.Enums.Blocks2x2.Contains(paramTrack[i]) || (paramTrackType[i] == 2 && !RaceCentral.Enums.Blocks2x2.Contains(paramTrack[i])))
+            if(paramTrack[i] != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1 && !RaceCentral.Enums.Blocks2x2.Contains(paramTrack[i]) || (paramTrackType[i] == 2 && !RaceCentral.Enums.Blocks2x2.Contains(paramTrack[i])))
             {
                 AddNewTrackBlock(paramTrack[i], paramTrackType[i]);
             }

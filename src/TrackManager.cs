@@ -412,7 +412,7 @@ public class TrackManager : MonoBehaviour {
                     tile.GetComponent<Transform>().localScale = new Vector3(0.6f, 0.6f, 0.6f);
 
                     FindPhysicObjects(tile);
-                    if (blockNumbers[i] != 0 || blockNumbers[i] != 18)
+                    if (blockNumbers[i] != 0 || blockNumbers[i] != Enums.DEFAULT_BACKGROUND_BLOCK1)
                     {
                         Vector2 pos = AiUtil.Get2DCoordinates(i);
 
@@ -564,7 +564,7 @@ public class TrackManager : MonoBehaviour {
         for (int i = 0; i < GameManager.Track.Length; i++)
         {
            
-            if (GameManager.Track[i] != 0 && GameManager.Track[i] != 18 && GameManager.Track_Block_Type[i] != 2)
+            if (GameManager.Track[i] != 0 && GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && GameManager.Track_Block_Type[i] != 2)
             {
                 if (i/Constants.GRIDSIZEMAX < trackstartY)
                 {

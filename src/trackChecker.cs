@@ -148,7 +148,7 @@ public class trackChecker : MonoBehaviour
             // so a closed walk ends with the sorted list exactly this long.
             if (Enums.Blocks2x2.Contains(_Editortrack[i].PieceType))
                 pitStopLanes++;
-            else if (_Editortrack[i].PieceType != 18 && _Editortrack[i].PieceType != 0 && _Editortrack[i].PieceStyle != 2)
+            else if (_Editortrack[i].PieceType != Enums.DEFAULT_BACKGROUND_BLOCK1 && _Editortrack[i].PieceType != 0 && _Editortrack[i].PieceStyle != 2)
                 allBlocksIncludingPitsAsBlocks++;
         }
 
@@ -492,14 +492,14 @@ public class trackChecker : MonoBehaviour
 
                         // Ordinary pieces join the sorted list in driving order. The start is
                         // never added again, so it stays only at index 0.
-                        if (foundPiece.PieceType != 2 && foundPiece.PieceType != 0 && foundPiece.PieceType != 18 && foundPiece.PieceStyle != 2)
+                        if (foundPiece.PieceType != 2 && foundPiece.PieceType != 0 && foundPiece.PieceType != Enums.DEFAULT_BACKGROUND_BLOCK1 && foundPiece.PieceStyle != 2)
                         {
                             _EditorsortedTrack.Add(foundPiece);
                         }
                         else
                         {
                             // Empty cells, type 18 and style 2 pieces break the circuit.
-                            if (foundPiece.PieceType == 0 || foundPiece.PieceType == 18 || foundPiece.PieceStyle == 2)
+                            if (foundPiece.PieceType == 0 || foundPiece.PieceType == Enums.DEFAULT_BACKGROUND_BLOCK1 || foundPiece.PieceStyle == 2)
                             {
                                 return false;
                             }
@@ -604,7 +604,7 @@ public class trackChecker : MonoBehaviour
         for (int i = 0; i < trackBlocks.Length; ++i)
         {
             // skip these blocks
-            if (trackBlocks[i] != 0 && trackBlocks[i] != 18 && trackBlocksType[i] != 2)
+            if (trackBlocks[i] != 0 && trackBlocks[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && trackBlocksType[i] != 2)
             {
                 if (i / Constants.GRIDSIZEMAX < startIt)
                     startIt = i / Constants.GRIDSIZEMAX;

@@ -415,7 +415,7 @@ namespace RaceCentral.Trackeditor
                 GameObject block = GameObject.Find("Grid/" + blockNum.ToString());
                 // A cell is placed on when it is empty or holds a different category; otherwise a
                 // click rotates the cell, or erases it in eraser mode.
-                if ((track[blockNum] == 18 && selectedBlock != -1 && !EraserMode) || (selectedBlock_type != track_block_type[blockNum] && selectedBlock != -1 && !EraserMode))
+                if ((track[blockNum] == Enums.DEFAULT_BACKGROUND_BLOCK1 && selectedBlock != -1 && !EraserMode) || (selectedBlock_type != track_block_type[blockNum] && selectedBlock != -1 && !EraserMode))
                 {
                     if (selectedBlock_type != Enums.TrackBlockCategory.Decoration.GetHashCode())
                     {
@@ -451,7 +451,7 @@ namespace RaceCentral.Trackeditor
             TrackEditorSoundManager.instance.PlayTurnFX();
             if (track_block_type[blockNum] == Enums.TrackBlockCategory.Gravel.GetHashCode())
             {
-                if (track[blockNum] != 18 && !Enums.Blocks2x2.Contains(track[blockNum]))
+                if (track[blockNum] != Enums.DEFAULT_BACKGROUND_BLOCK1 && !Enums.Blocks2x2.Contains(track[blockNum]))
                 {
                     // Ids 12 and 13 have only two orientations and toggle between 0 and 1; every
                     // other 1x1 block steps through 0 to 3.
@@ -503,7 +503,7 @@ namespace RaceCentral.Trackeditor
             }
             else if (track_block_type[blockNum] == Enums.TrackBlockCategory.Asphalt.GetHashCode())
             {
-                if (track[blockNum] != 18 && !Enums.Blocks2x2.Contains(track[blockNum]))
+                if (track[blockNum] != Enums.DEFAULT_BACKGROUND_BLOCK1 && !Enums.Blocks2x2.Contains(track[blockNum]))
                 {
                     if (track[blockNum] == 12 || track[blockNum] == 13)
                     {
@@ -546,7 +546,7 @@ namespace RaceCentral.Trackeditor
             }
             else if (track_block_type[blockNum] == Enums.TrackBlockCategory.Graveyard.GetHashCode())
             {
-                if (track[blockNum] != 18 && !Enums.Blocks2x2.Contains(track[blockNum]))
+                if (track[blockNum] != Enums.DEFAULT_BACKGROUND_BLOCK1 && !Enums.Blocks2x2.Contains(track[blockNum]))
                 {
                     if (track[blockNum] == 12 || track[blockNum] == 13)
                     {
@@ -589,7 +589,7 @@ namespace RaceCentral.Trackeditor
             }
             else if (track_block_type[blockNum] == Enums.TrackBlockCategory.Winter.GetHashCode())
             {
-                if (track[blockNum] != 18 && !Enums.Blocks2x2.Contains(track[blockNum]))
+                if (track[blockNum] != Enums.DEFAULT_BACKGROUND_BLOCK1 && !Enums.Blocks2x2.Contains(track[blockNum]))
                 {
                     if (track[blockNum] == 12 || track[blockNum] == 13)
                     {
@@ -1629,7 +1629,7 @@ namespace RaceCentral.Trackeditor
             {
                 // The bounding box covers track cells only; decoration and empty cells are
                 // ignored.
-                if (track[i] != 0 && track[i] != 18 && track_block_type[i] != Enums.TrackBlockCategory.Decoration.GetHashCode())
+                if (track[i] != 0 && track[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && track_block_type[i] != Enums.TrackBlockCategory.Decoration.GetHashCode())
                 {
                     if (i / Constants.GRIDSIZEMAX < minX)
                     {
@@ -1662,7 +1662,7 @@ namespace RaceCentral.Trackeditor
                     if (i / Constants.GRIDSIZEMAX >= minX - Constants.GRIDOFFSETSTART && i % Constants.GRIDSIZEMAX >= minY - Constants.GRIDOFFSETSTART &&
                     i / Constants.GRIDSIZEMAX <= maxX + Constants.GRIDOFFSETSTART && i % Constants.GRIDSIZEMAX <= maxY + Constants.GRIDOFFSETSTART)
                     {
-                        if (track[i] == 0 || track[i] == 18 || track_block_type[i] == Enums.TrackBlockCategory.Decoration.GetHashCode())
+                        if (track[i] == 0 || track[i] == Enums.DEFAULT_BACKGROUND_BLOCK1 || track_block_type[i] == Enums.TrackBlockCategory.Decoration.GetHashCode())
                         {
                             block.GetComponent<DragSlot>().Active = true;
                         }
