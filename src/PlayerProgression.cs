@@ -1438,7 +1438,7 @@ public static class PlayerProgression
     {
         int level = 0;
 
-        if ((int)paramPerf == (int)CarPerformance.C)
+        if (paramPerf == CarPerformance.C)
         {
             level = 0;
         }

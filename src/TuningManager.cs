@@ -185,7 +185,7 @@ public class TuningManager : MonoBehaviour {
                     // The coin shortfall, handed to the ticket conversion dialog. It can be zero
                     // or below when the buy was refused only for the level cap.
                     int ticketsToConvert = price - PlayerProgression.Coins;
-                    UIDialogManager.instance.ToggleTicketConvert(true, (int)ticketsToConvert);
+                    UIDialogManager.instance.ToggleTicketConvert(true, ticketsToConvert);
                 }
             }
         }
@@ -209,7 +209,7 @@ public class TuningManager : MonoBehaviour {
             else
             {
                 int ticketsToConvert = (int)tempCar.SkinPrices[paramSkin].x - PlayerProgression.Coins;
-                UIDialogManager.instance.ToggleTicketConvert(true, (int)ticketsToConvert);
+                UIDialogManager.instance.ToggleTicketConvert(true, ticketsToConvert);
             }
         }
         else if (tempCar.SkinPrices[paramSkin].y > 0)
@@ -221,7 +221,7 @@ public class TuningManager : MonoBehaviour {
             else
             {
                 int ticketsToConvert = (int)tempCar.SkinPrices[paramSkin].y - PlayerProgression.Tickets;
-                UIDialogManager.instance.ToggleTicketConvert(false, (int)ticketsToConvert);
+                UIDialogManager.instance.ToggleTicketConvert(false, ticketsToConvert);
             }
         }
     }

@@ -146,7 +146,7 @@ namespace RaceCentral.UI
             if(!_topScoresFound)
                 GetEventStatistics();
 
-            GameObject homeMarker = Instantiate(RaceMarkerPrefab) as GameObject;
+            GameObject homeMarker = Instantiate(RaceMarkerPrefab);
             MapMarkerItem mm = homeMarker.GetComponent<MapMarkerItem>();
 
             homeMarker.transform.SetParent(UIManager.instance.GetMenu<CareerMenu>().MapPanel);

@@ -84,7 +84,7 @@ namespace RaceCentral.UI
                     scoreItem.PositionText.text = scoreItem.Position.ToString();
                     scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode, entry.Player.FacebookId, 80, scoreItem.PictureCallback);
 
-                    scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
+                    scoreItem.TimeText.text = GameManager.FloatToTime(scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
 
                     // i has already been incremented, so the first row (i = 2) has no background
                     // and rows alternate from there. The player's own row is always highlighted
@@ -188,7 +188,7 @@ namespace RaceCentral.UI
                 scoreItem.PositionText.text = scoreItem.Position.ToString();
                 scoreItem.AvatarImage.sprite = AvatarManager.instance.GetPlayerAvatar(scoreItem.AvatarCode, entry.Player.FacebookId, 80, scoreItem.PictureCallback);
 
-                scoreItem.TimeText.text = GameManager.FloatToTime((float)scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
+                scoreItem.TimeText.text = GameManager.FloatToTime(scoreItem.Total, Enums.TIMEFORMAT_MINUTE_SECOND_MILLISECOND);
 
                 if (i % 2 == 0)
                 {

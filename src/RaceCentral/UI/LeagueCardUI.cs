@@ -187,7 +187,7 @@ namespace RaceCentral.UI
             {
                 nextIndex = PlayerProgression.LeagueRanks.Count - 1;
             }
-            float nextLeaguePoints = (float)PlayerProgression.LeagueRanks[nextIndex].LeaguePointsNeeded;
+            float nextLeaguePoints = PlayerProgression.LeagueRanks[nextIndex].LeaguePointsNeeded;
 
             CurrentLeagueRankIcon.sprite = AvatarManager.instance.GetLeagueRankIcon(leagueIndex);
             CurrentLeagueRankLevelIcon.sprite = AvatarManager.instance.GetLeagueRankLevelIcon(leagueIndex);

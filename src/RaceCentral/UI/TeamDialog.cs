@@ -124,7 +124,7 @@ namespace RaceCentral.UI
             // Ranks are sorted per league points DESC
             foreach (var member in teamData.TeamMembers.OrderByDescending(x=> x.Player.LeaguePoints))
             {
-                var itemGo = (GameObject)Instantiate(PrefabMemberItem);
+                var itemGo = Instantiate(PrefabMemberItem);
                 var teamMemberItem = itemGo.GetComponent<TeamMemberItem>();
                 teamMemberItem.Init(rank, member, false);
                 ListTeamMembers.AddItem(teamMemberItem);

@@ -127,16 +127,16 @@ namespace RaceCentral.UI
 					switch (OnlineTrackHandler.OnlineTracks[i].PlayerTier)
 					{
 						case RewardTier.First:
-							ProgressPoints = ProgressPoints + (float) TOUR_TIER_POINTS_1;
+							ProgressPoints = ProgressPoints + TOUR_TIER_POINTS_1;
 							break;
 						case RewardTier.Second:
-							ProgressPoints = ProgressPoints + (float) TOUR_TIER_POINTS_2;
+							ProgressPoints = ProgressPoints + TOUR_TIER_POINTS_2;
 							break;
 						case RewardTier.Third:
-							ProgressPoints = ProgressPoints + (float) TOUR_TIER_POINTS_3;
+							ProgressPoints = ProgressPoints + TOUR_TIER_POINTS_3;
 							break;
 						case RewardTier.Fourth:
-							ProgressPoints = ProgressPoints + (float) TOUR_TIER_POINTS_4;
+							ProgressPoints = ProgressPoints + TOUR_TIER_POINTS_4;
 							break;
 					}   
 				}
