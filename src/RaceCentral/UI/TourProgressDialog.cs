@@ -435,28 +435,6 @@ namespace RaceCentral.UI
             LPTextField.text = updatedLp.ToString();
             ProgressBarText.text = updatedTotal.ToString() + "%";
 
-            // Reaching a target sets the value to 0 as a done marker; the text already shows the
-            // final number. A target of 0 is done on the first frame.
-            if (updatedCoins >= targetCoins)
-            {
-                updatedCoins = 0;
-            }
-
-            if (updatedXp >= targetXP)
-            {
-                updatedXp = 0;
-            }
-
-            if (updatedLp >= targetLP)
-            {
-                updatedLp = 0;
-            }
-
-            if (updatedTotal >= targetTotal)
-            {
-                updatedTotal = 0;
-            }
-
             // All done: stop, and reset the timer and targets so the next opening counts from zero
             // again.
             if (coinTimer >= 1f)
