@@ -82,6 +82,7 @@ namespace Bellaria.GameServices
 		public const string ACHIEVEMENT_LOCAL_NEWS_HEADLINE = "<ACHIEVEMENT_LOCAL_NEWS_HEADLINE_ID>";
 		public const string ACHIEVEMENT_TRACK_PUBLISHED = "<ACHIEVEMENT_TRACK_PUBLISHED_ID>";
 		public const string ACHIEVEMENT_ALL_TRACKSLOTS_OPEN = "<ACHIEVEMENT_ALL_TRACKSLOTS_OPEN_ID>";
+		public const string ACHIEVEMENT_LEAGUE_POINT_RANKING = "<ACHIEVEMENT_LEAGUE_POINT_RANKING_ID>";
 
 		public const string ACHIEVEMENT_BOSS_EUGINEER = "<ACHIEVEMENT_BOSS_EUGINEER_ID>";
 		public const string ACHIEVEMENT_BOSS_CAPTAIN_SLOW = "<ACHIEVEMENT_BOSS_CAPTAIN_SLOW_ID>";
@@ -200,7 +201,7 @@ namespace Bellaria.GameServices
 				UnlockAchievementById (ACHIEVEMENT_LOCAL_NEWS_HEADLINE);
 				break;
 			case AchievementType.LeaguePointRanking:
-				UnlockAchievementById (LEADERBOARD_LEAGUE_POINT_RANKING);
+				UnlockAchievementById (ACHIEVEMENT_LEAGUE_POINT_RANKING);
 				break;
 			case AchievementType.BossEugineer:
 				UnlockAchievementById (ACHIEVEMENT_BOSS_EUGINEER);
