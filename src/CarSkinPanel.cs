@@ -40,8 +40,7 @@ public class CarSkinPanel : MonoBehaviour
     {
         for (int i = 0; i < SkinContainers.Count; i++)
         {
-            // Hides every buy button whatever the argument is.
-            SkinContainers[i].SkinBuyButton.SetActive(false);
+            SkinContainers[i].SkinBuyButton.SetActive(paramValue);
         }
     }
 
