@@ -164,6 +164,15 @@ namespace Tests
             search.ResultButton.interactable = false;
             search.SearchPlayerButton.onClick.Invoke();
             Online.Until(() => search.ResultButton.interactable, 10, "the search result");
+
+            // A name that no player has leaves the button off; the test's own two searches go after the menu's.
+            search.ResultButton.interactable = false;
+            search.PlayerNameInput.text = "Nobody" + rival.P.Id;
+            search.SearchPlayerButton.onClick.Invoke();
+            bool searched = false;
+            RaceCentralClient.PlayerApi.Search(search.PlayerNameInput.text, r => RaceCentralClient.PlayerApi.Search(search.PlayerNameInput.text, r2 => searched = true));
+            Online.Until(() => searched, 10, "the searches");
+            Assert.False(search.ResultButton.interactable);
         }
 
         [Fact]

@@ -38,11 +38,9 @@ namespace RaceCentral.UI
 
         private void SearchPlayerCallback(Result<List<Player>> result)
         {
-            if (result != null && result.Success)
+            if (result != null && result.Success && result.Data.Count > 0)
             {
                 ResultButton.interactable = true;
-                // Indexes the first player without a count check, so a successful search with no
-                // matches throws here.
                 ResultButton.GetComponentInChildren<Text>().text = result.Data[0].Nickname;
             }
         }
