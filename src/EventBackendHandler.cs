@@ -4,6 +4,7 @@ using Bellaria.Azure;
 using Bellaria.Localization;
 using RaceCentral.Azure.Models;
 using System;
+using System.Linq;
 
 public class EventBackendHandler : MonoBehaviour
 {
@@ -129,7 +130,11 @@ public class EventBackendHandler : MonoBehaviour
     {
         if (response.Success)
         {
-            EventManager.Instance.ResetCachedEventScoreList(); 
+            EventManager.EventSessionScores = response.Data.Scores.Select(x => x.Highscore).ToList();
+            if (response.Data.PlayerScore != null)
+            {
+                EventManager.CurrentPlayerEventSessionPosition = response.Data.PlayerScore.Position;
+            }
         }
         else
         {
