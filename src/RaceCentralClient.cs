@@ -1766,9 +1766,6 @@ public class RaceCentralClient : MonoBehaviour
             // account id identifies the save.
             dict.Add("SerializationVersion", "1.0");
             var queryString = AzureHelper.QueryBuilder(dict);
-            // The whole query string is escaped once more after building, on top of the per-value
-            // escaping above.
-            queryString = System.Uri.EscapeUriString(queryString);
             MobileApp.Instance.Get<PlayerGameData>(GAMEDATA_API, queryString, callback);
 
         }
@@ -1793,7 +1790,6 @@ public class RaceCentralClient : MonoBehaviour
             }
             dict.Add("SerializationVersion", "1.0");
             var queryString = AzureHelper.QueryBuilder(dict);
-            queryString = System.Uri.EscapeUriString(queryString);
             MobileApp.Instance.Delete(GAMEDATA_API, queryString, callback);
 
         }

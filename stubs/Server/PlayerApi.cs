@@ -151,8 +151,8 @@ namespace Server
                 Store.Backups.Add(d);
                 return d;
             });
-            app.Get("gamedata/", c => Store.Backups.LastOrDefault(b => Same(b, Unescape(c.Q("FacebookId")), Unescape(c.Q("GoogleId")))));
-            app.Delete("gamedata/", c => { int n = Store.Backups.RemoveAll(b => Same(b, Unescape(c.Q("FacebookId")), Unescape(c.Q("GoogleId")))); return n + " deleted"; });
+            app.Get("gamedata/", c => Store.Backups.LastOrDefault(b => Same(b, c.Q("FacebookId"), c.Q("GoogleId"))));
+            app.Delete("gamedata/", c => { int n = Store.Backups.RemoveAll(b => Same(b, c.Q("FacebookId"), c.Q("GoogleId"))); return n + " deleted"; });
         }
 
         static T MyTrackOf<T>(MapState m, T t) where T : MyTrack
@@ -166,9 +166,6 @@ namespace Server
             m.Map.LockTime = locked > TimeSpan.Zero ? locked : TimeSpan.Zero;
             return t;
         }
-
-        /// <summary>The backup's ids arrive escaped twice (the value, then the whole query); one unescape is ASP.NET's.</summary>
-        static string Unescape(string v) { return v == null ? null : Uri.UnescapeDataString(v); }
 
         static bool Same(PlayerGameData b, string facebookId, string googleId)
         {
