@@ -165,7 +165,7 @@ namespace Tests
             search.SearchPlayerButton.onClick.Invoke();
             Online.Until(() => search.ResultButton.interactable, 10, "the search result");
 
-            // A name that no player has leaves the button off; the test's own two searches go after the menu's.
+            // A name that no player has leaves the button off; two searches of the test's own, one after the other, give the menu's time to answer.
             search.ResultButton.interactable = false;
             search.PlayerNameInput.text = "Nobody" + rival.P.Id;
             search.SearchPlayerButton.onClick.Invoke();
